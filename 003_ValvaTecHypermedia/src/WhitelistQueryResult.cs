@@ -1,0 +1,29 @@
+using System;
+using ValvaTec.Hypermedia.WebAccess;
+using ValvaTec.Hypermedia.SirenFragments;
+
+namespace ValvaTec.Hypermedia
+{
+    public class WhitelistQueryResult : HypermediaObject
+    {
+        /// <summary>
+        /// Keeps only the entities whose class contains "WhitelistEntry". Self is null when there
+        /// is no "self" link.
+        /// </summary>
+        public WhitelistQueryResult(Siren siren) : base(siren)
+        {
+            Self = Siren.Links.Self();
+            WhitelistEntires = new Entities();
+            foreach(var e in Siren.Entities)
+            {
+                if (e.Class.Contains("WhitelistEntry"))
+                {
+                    WhitelistEntires.Add(e);                
+                }
+            }
+        }
+
+        public Link Self { get; }
+        public Entities WhitelistEntires { get; }
+    }
+}
