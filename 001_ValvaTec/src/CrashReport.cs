@@ -77,7 +77,7 @@ namespace ValvaTec
                 // is built.
                 lock (_mutex)
                 {
-                    var root = new Node(Node.Type.Dict);
+                    var root = new Node(Node.Type.Dictionary);
 
                     // Each section is added on its own, so one that throws (for example a null
                     // TargetSite or StackTrace) is left out and the rest are still written.
@@ -110,7 +110,7 @@ namespace ValvaTec
         {
             get
             {
-                var node = new Node(Node.Type.Dict);
+                var node = new Node(Node.Type.Dictionary);
 
                 if (Error != null)
                 {
@@ -136,7 +136,7 @@ namespace ValvaTec
         {
             get
             {
-                var node = new Node(Node.Type.Dict);
+                var node = new Node(Node.Type.Dictionary);
 
                 if (Error != null)
                 {
@@ -182,7 +182,7 @@ namespace ValvaTec
         {
             get
             {
-                var node = new Node(Node.Type.Dict);
+                var node = new Node(Node.Type.Dictionary);
 
                 if (Error != null)
                 {
@@ -223,7 +223,7 @@ namespace ValvaTec
         {
             get
             {
-                var node = new Node(Node.Type.Dict);
+                var node = new Node(Node.Type.Dictionary);
 
                 if (Error != null)
                 {

@@ -325,7 +325,7 @@ namespace ValvaTec
                     }
                     if (removedNo > 0)
                     {
-                        lines.Insert(lineLimitMid, new Node(Node.Type.TEXT, string.Format("... {0} lines removed ...", removedNo)));
+                        lines.Insert(lineLimitMid, new Node(Node.Type.String, string.Format("... {0} lines removed ...", removedNo)));
                     }
 
                     int no = 0;

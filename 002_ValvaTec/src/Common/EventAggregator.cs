@@ -4,20 +4,6 @@ using System.Diagnostics;
 
 namespace ValvaTec.Common {
 
-	public interface IEventSubscriber<T>
-	{
-		void OnNotify(T eventMessage);
-	}
-
-	public interface IEventAggregator<T> where T : IEventMessage
-	{
-		void Subscribe(IEventSubscriber<T> eventSubscriber);
-		void Subscribe(Action<T> target);
-		void Unsubscribe(IEventSubscriber<T> eventSubscriber);
-		void Unsubscribe(Action<T> target);
-		void Publish(T eventMessage);
-	}
-
 	/// <summary>
 	/// Interface subscribers are notified before delegate subscribers, and each group in the order
 	/// it subscribed.

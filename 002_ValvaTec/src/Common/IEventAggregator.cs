@@ -3,6 +3,13 @@ using System;
 namespace ValvaTec.Common
 {
     /// <summary>
+    /// A message that an IEventAggregator passes on.
+    /// </summary>
+    public interface IEventMessage
+    {
+    }
+
+    /// <summary>
     /// Passes messages of type T to subscribers. A subscriber can be an object or a delegate, and
     /// each form has its own Unsubscribe.
     /// </summary>
