@@ -45,6 +45,7 @@ namespace ValvaTec.Updater
                 var helperArgs = string.Format("TargetPath=\"{0}\" InstallerPath=\"{1}\"", appPath, filePath);
 
                 Process.Start(helperPath, helperArgs);
+                complete?.Invoke();
             }
             catch (Exception e)
             {

@@ -1,6 +1,7 @@
 using System;
 
 using ValvaTec.Common;
+using RestSharp;
 
 namespace ValvaTec.Updater
 {
