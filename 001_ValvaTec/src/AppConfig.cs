@@ -41,6 +41,80 @@ namespace ValvaTec
          public static string Test { get; set; }
       }
 
+      /// <summary>
+      ///   The defaults, in one place: the brand's values and what the jobs need (timers, fades,
+      ///   History limits, pause durations). Initialize, the registry and the command line
+      ///   override them; the persisted ones live in Properties.Settings.
+      /// </summary>
+      public AppConfig()
+      {
+         // brand
+         TrayPositionOffsetX = Brand.TrayPositionOffsetX;
+         HasTrayIcon = Brand.HasTrayIcon;
+         HasImageTitle = Brand.HasImageTitle;
+         UrlDetectorRespectDalrotiaShoppingExtension = Brand.UrlDetectorRespectDalrotiaShoppingExtension;
+         RegistryCompanyName = Brand.RegistryCompanyName;
+         RegistryProductName = Brand.RegistryProductName;
+         RegistryConfigKey = "Config";
+         ItemSourceName = Brand.ItemSourceName;
+         UniqueIdSafeName = Brand.UniqueIdSafeName;
+         RuntimeDataSinkName = Brand.RuntimeDataSinkName;
+
+         // program
+         LogLevels = "Error,Warning";
+         LogFileLimit = 10000;
+         SingleInstance = true;
+         HasTrayIconMenu = true;
+         HasOfferWindowMinimize = true;
+         CrashReportEnabled = true;
+         SendCrashReportOnStartup = true;
+         RuntimeDataEnabled = true;
+         ShowPriceComparison = true;
+         UseTls12 = true;
+         XamlBrandImagePath = "pack://application:,,,/ValvaTec;component/src/Resources/Images/";
+
+         // timers
+         GcLimitMB = 200;
+         GcTimerSec = 300;
+         MaintenanceTimerSec = 60;
+         DailyTimerSec = 24 * 3600;
+         UrlDetectorInitialDelaySec = 1;
+         UrlDetectorConsecutiveIntervalSec = 1;
+         UrlDetectorRespectPrivateBrowsing = true;
+         UrlDetectorCheckDalrotiaShoppingExtensionIntervalSec = 60;
+         UrlDetectorBenchmarkIterations = 100;
+
+         // offer window, tray icon, code window, tutorial
+         NoContentFadeDelaySec = 5;
+         InactivityFadeDelaySec = 15;
+         FadeOutDurationSec = 0.5;
+         SlideInDurationSec = 0.3;
+         IconTimerIntervalSec = 0.1;
+         CodeWindowAutoCloseSec = 3;
+         PostClickoutUrlIntervalSec = 1;
+         TrayNotificationDurationSec = 5;
+         OfferWindowMaxHeightAsFractionOfScreen = 0.8;
+         OfferWindowMaxHeightSmallerThanScreenBy = 100;
+         MaxTutorialDurationSec = 60;
+
+         // History and pauses
+         HistoryMaxLength = 100;
+         HistorySuspendUrlDurationSec = 3600;
+         PauseHalfDaySec = 12 * 3600;
+         PausedOneDaySec = 24 * 3600;
+
+         // services: the analytics collector and the coupon-code client
+         DalrotiaMixPanelRuntimeDataSinkConfig = new DalrotiaStyleMixPanelRuntimeDataSink.ConfigSet
+         {
+            ApiUrl = "https://analytics.valvatec.example/track",
+            HttpUserAgent = GetAssemblyNameVersion(),
+            Token = Brand.DalrotiaMixPanelToken,
+            EventNamePrefix = Brand.DalrotiaMixPanelEventNamePrefix,
+            Version = GetAssemblyVersion()
+         };
+         CouponCodeClientConfig = new CouponCodeClient.ConfigSet { ClientName = GetAssemblyNameVersion() };
+      }
+
       public RunMode Mode { get; set; }
       public bool IsInitialized { get; set; }
 

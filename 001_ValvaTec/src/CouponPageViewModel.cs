@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
-using ValvaTec.SDK.BestAndOfferLists;
+using static ValvaTec.SDK.BestAndOfferLists;
 
 namespace ValvaTec
 {
@@ -15,9 +15,9 @@ namespace ValvaTec
 
         protected override string GetListName()
         {
-            // Uses nameof, so renaming CouponList in Model.SavingsData changes this returned
+            // Uses nameof, so renaming BestAndOfferLists.CouponList changes this returned
             // string.
-            return nameof(Model.SavingsData.CouponList);
+            return nameof(CouponList);
         }
 
         protected override void InitDesignMode()

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Input;
-using ValvaTec.SDK.BestAndOfferLists;
+using static ValvaTec.SDK.BestAndOfferLists;
 
 namespace ValvaTec
 {

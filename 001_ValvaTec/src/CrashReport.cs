@@ -64,7 +64,7 @@ namespace ValvaTec
         /// <summary>
         /// One id per instance, so every Write on the same object reports the same Event.Id.
         /// </summary>
-        public string CrashId { get; set; } = Guid.NewGuid().ToString();
+        public string CrashId { get; set; } = System.Guid.NewGuid().ToString();
         public string ClientId { get; set; } = "";
         public DateTime StartTime { get; set; } = DateTime.UtcNow;
         private List<string> LogLines { get; set; } = new List<string>();
@@ -163,7 +163,10 @@ namespace ValvaTec
                         "BrabezaItemSource",
                         "BrabezaWhitelist",
                         "MockItemSource",
-                        "MockWhitelist"
+                        "MockWhitelist",
+                        "DalrotiaApiKey",
+                        "BrabezaOfferApiPassword",
+                        "BrabezaWhitelistApiPassword"
                     };
 
                     // Every config key is written except the listed ones. Keys come from a

@@ -157,7 +157,7 @@ namespace ValvaTec
             double contextPrice,
             string contextCurrency,
             string contextBrowser,
-            AppModel.OfferType resultBestItemType,
+            BestAndOfferLists.OfferType resultBestItemType,
             bool resultBestItemHasImage,
             int resultItemsPriceComparisonCount,
             double resultItemsPriceComparisonPriceCheapest,
@@ -187,7 +187,7 @@ namespace ValvaTec
             double contextPrice,
             string contextCurrency,
             string contextBrowser,
-            AppModel.OfferType resultBestItemType,
+            BestAndOfferLists.OfferType resultBestItemType,
             bool resultBestItemHasImage,
             int resultItemsPriceComparisonCount,
             double resultItemsPriceComparisonPriceCheapest,
@@ -212,7 +212,7 @@ namespace ValvaTec
             double contextPrice,
             string contextCurrency,
             string contextBrowser,
-            AppModel.OfferType resultBestItemType,
+            BestAndOfferLists.OfferType resultBestItemType,
             int resultItemsPriceComparisonCount,
             double resultItemsPriceComparisonPriceCheapest,
             int resultItemsSimilarProductsCount,
@@ -241,16 +241,16 @@ namespace ValvaTec
             if (!string.IsNullOrEmpty(contextBrowser)) e.Properties["Context Browser"] = contextBrowser;
         }
 
-        public void ClickoutEvent(AppModel.OfferType offerType, double savingPercent, string shopName, double offerPrice, string offerCurrency, int itemPosition)
+        public void ClickoutEvent(BestAndOfferLists.OfferType offerType, double savingPercent, string shopName, double offerPrice, string offerCurrency, int itemPosition)
         {
             var e = _eventFactory.MakeEvent(Config.EventNamePrefix + "Clickout");
             e.Properties["Type"] = OfferType2EventValue(offerType);
-            if (offerType == AppModel.OfferType.PriceComparison) e.Properties["Saving Percent"] = savingPercent;
+            if (offerType == BestAndOfferLists.OfferType.PriceComparison) e.Properties["Saving Percent"] = savingPercent;
             // Shop name, price and currency apply only to price comparison and similar products,
             // never to coupons.
-            if (offerType == AppModel.OfferType.PriceComparison || offerType == AppModel.OfferType.SimilarProduct) if (!string.IsNullOrEmpty(shopName)) e.Properties["Shop Name"] = shopName;
-            if (offerType == AppModel.OfferType.PriceComparison || offerType == AppModel.OfferType.SimilarProduct) e.Properties["Price"] = offerPrice;
-            if (offerType == AppModel.OfferType.PriceComparison || offerType == AppModel.OfferType.SimilarProduct) if (!string.IsNullOrEmpty(offerCurrency)) e.Properties["Currency"] = offerCurrency;
+            if (offerType == BestAndOfferLists.OfferType.PriceComparison || offerType == BestAndOfferLists.OfferType.SimilarProduct) if (!string.IsNullOrEmpty(shopName)) e.Properties["Shop Name"] = shopName;
+            if (offerType == BestAndOfferLists.OfferType.PriceComparison || offerType == BestAndOfferLists.OfferType.SimilarProduct) e.Properties["Price"] = offerPrice;
+            if (offerType == BestAndOfferLists.OfferType.PriceComparison || offerType == BestAndOfferLists.OfferType.SimilarProduct) if (!string.IsNullOrEmpty(offerCurrency)) e.Properties["Currency"] = offerCurrency;
             e.Properties["Item Position"] = itemPosition;
             AddEvent(e);
         }
@@ -351,13 +351,13 @@ namespace ValvaTec
             e.Properties["Activated Items Coupons"] = isCoupons;
         }
 
-        private string OfferType2EventValue(AppModel.OfferType type)
+        private string OfferType2EventValue(BestAndOfferLists.OfferType type)
         {
             switch (type)
             {
-                case AppModel.OfferType.PriceComparison: return "pricecomparison";
-                case AppModel.OfferType.SimilarProduct: return "similarproduct";
-                case AppModel.OfferType.Coupon: return "coupon";
+                case BestAndOfferLists.OfferType.PriceComparison: return "pricecomparison";
+                case BestAndOfferLists.OfferType.SimilarProduct: return "similarproduct";
+                case BestAndOfferLists.OfferType.Coupon: return "coupon";
                 default: return "";
             }
         }

@@ -1,4 +1,4 @@
-using AppModel;
+using static ValvaTec.SDK.BestAndOfferLists;
 
 namespace ValvaTec
 {

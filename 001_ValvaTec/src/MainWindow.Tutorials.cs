@@ -1,11 +1,7 @@
 using System.Net.NetworkInformation;
 using System.Windows;
-using ValvaTec.Common.Helpers;
-using ValvaTec.SDK.Modules;
-using ValvaTec.Sharp;
 using System.Windows.Forms;
 using System.Windows.Threading;
-using ValvaTec.Client.Serialization;
 
 namespace ValvaTec
 {

@@ -1,5 +1,5 @@
 using System;
-using AppModel;
+using static ValvaTec.SDK.BestAndOfferLists;
 using ValvaTec.Common;
 
 namespace ValvaTec

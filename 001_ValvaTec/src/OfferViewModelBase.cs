@@ -1,4 +1,4 @@
-using ValvaTec.SDK.BestAndOfferLists;
+using static ValvaTec.SDK.BestAndOfferLists;
 
 namespace ValvaTec
 {

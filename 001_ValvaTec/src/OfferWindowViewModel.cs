@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using ValvaTec.SDK.BestAndOfferLists;
+using static ValvaTec.SDK.BestAndOfferLists;
 using System.Windows.Input;
 
 namespace ValvaTec

@@ -3,7 +3,7 @@ namespace ValvaTec
 	using System.Windows;
 	using System.Windows.Controls;
 
-	using Common.Logging;
+	using global::Common.Logging;
 
 	/// <summary>
 	/// Interaction logic for PriceComparisonPageControl.xaml

@@ -1,4 +1,4 @@
-using ValvaTec.SDK.BestAndOfferLists;
+using static ValvaTec.SDK.BestAndOfferLists;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;

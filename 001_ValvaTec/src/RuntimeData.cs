@@ -91,17 +91,17 @@ namespace ValvaTec
             try { Sink?.ExtractionSuccessfulEvent(contextRegion, contextDomain, contextPrice, contextCurrency, contextBrowser); }
             catch (Exception ex) { HandleException(ex); }
         }
-        public void ResultEvent(int responseStatus, bool responseCached, double requestDuration, string contextRegion, string contextDomain, double contextPrice, string contextCurrency, string contextBrowser, AppModel.OfferType resultBestItemType, bool resultBestItemHasImage, int resultItemsPriceComparisonCount, double resultItemsPriceComparisonPriceCheapest, int resultItemsSimilarProductsCount, int resultItemsCouponsCount)
+        public void ResultEvent(int responseStatus, bool responseCached, double requestDuration, string contextRegion, string contextDomain, double contextPrice, string contextCurrency, string contextBrowser, BestAndOfferLists.OfferType resultBestItemType, bool resultBestItemHasImage, int resultItemsPriceComparisonCount, double resultItemsPriceComparisonPriceCheapest, int resultItemsSimilarProductsCount, int resultItemsCouponsCount)
         {
             try { Sink?.ResultEvent(responseStatus, responseCached, requestDuration, contextRegion, contextDomain, contextPrice, contextCurrency, contextBrowser, resultBestItemType, resultBestItemHasImage, resultItemsPriceComparisonCount, resultItemsPriceComparisonPriceCheapest, resultItemsSimilarProductsCount, resultItemsCouponsCount); }
             catch (Exception ex) { HandleException(ex); }
         }
-        public void ImpressionEvent(string contextRegion, string contextDomain, double contextPrice, string contextCurrency, string contextBrowser, AppModel.OfferType resultBestItemType, int resultItemsPriceComparisonCount, double resultItemsPriceComparisonPriceCheapest, int resultItemsSimilarProductsCount, int resultItemsCouponsCount)
+        public void ImpressionEvent(string contextRegion, string contextDomain, double contextPrice, string contextCurrency, string contextBrowser, BestAndOfferLists.OfferType resultBestItemType, int resultItemsPriceComparisonCount, double resultItemsPriceComparisonPriceCheapest, int resultItemsSimilarProductsCount, int resultItemsCouponsCount)
         {
             try { Sink?.ImpressionEvent(contextRegion, contextDomain, contextPrice, contextCurrency, contextBrowser, resultBestItemType, resultItemsPriceComparisonCount, resultItemsPriceComparisonPriceCheapest, resultItemsSimilarProductsCount, resultItemsCouponsCount); }
             catch (Exception ex) { HandleException(ex); }
         }
-        public void ClickoutEvent(AppModel.OfferType offerType, double savingPercent, string shopName, double offerPrice, string offerCurrency, int itemPosition)
+        public void ClickoutEvent(BestAndOfferLists.OfferType offerType, double savingPercent, string shopName, double offerPrice, string offerCurrency, int itemPosition)
         {
             try { Sink?.ClickoutEvent(offerType, savingPercent, shopName, offerPrice, offerCurrency, itemPosition); }
             catch (Exception ex) { HandleException(ex); }

@@ -1,5 +1,5 @@
 using System.Windows.Input;
-using ValvaTec.SDK.BestAndOfferLists;
+using static ValvaTec.SDK.BestAndOfferLists;
 
 namespace ValvaTec
 {

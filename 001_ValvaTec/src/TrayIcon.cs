@@ -42,8 +42,8 @@ namespace ValvaTec
         /// no icon click follows the balloon click within the duration.
         /// </summary>
         private readonly EasyDispatcherTimeout _ignoreNotificationClickWhenFollowedByIconClickTimer = new EasyDispatcherTimeout(
-            duration: 0.300,
-            action: () =>
+            seconds: 0.300,
+            complete: () =>
             {
                 Global.Hub.ShowProgramHelp.Publish(new ShowProgramHelpRequest());
             });
@@ -223,7 +223,7 @@ namespace ValvaTec
             // Only these three settings are handled; other property names are ignored.
             switch (m.PropertyName)
             {
-                case nameof(Config.Paused):
+                case nameof(AppConfig.Paused):
                     _menuItemPause.Checked = Global.Config.Paused;
                     // _paused holds the last applied state, so the icon changes only when Paused
                     // actually changes. A repeat with the same value only re-syncs the check mark.
@@ -242,10 +242,10 @@ namespace ValvaTec
                         }
                     }
                     break;
-                case nameof(Config.ShowSimilarProducts):
+                case nameof(AppConfig.ShowSimilarProducts):
                     _menuItemSimilarProducts.Checked = Global.Config.ShowSimilarProducts;
                     break;
-                case nameof(Config.ShowCoupons):
+                case nameof(AppConfig.ShowCoupons):
                     _menuItemCoupons.Checked = Global.Config.ShowCoupons;
                     break;
             }

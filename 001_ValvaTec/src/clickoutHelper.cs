@@ -27,7 +27,7 @@ namespace ValvaTec
                 offerPrice = offerPriceN;
                 offerCurrency = CurrencyHelper.GetCurrencyFromSymbol(offerPriceCurrency);
             }
-            Global.Hub.NavigateOffer.Publish(new NavigateOfferRequest(offer.ClickUrl, AppModel.OfferType.PriceComparison, savingPercent, offer.ShopName, offerPrice, offerCurrency, position));
+            Global.Hub.NavigateOffer.Publish(new NavigateOfferRequest(offer.ClickUrl, BestAndOfferLists.OfferType.PriceComparison, savingPercent, offer.ShopName, offerPrice, offerCurrency, position));
         }
 
         public static void Clickout(SimilarProduct offer, int position)
@@ -40,7 +40,7 @@ namespace ValvaTec
                 offerPrice = offerPriceN;
                 offerCurrency = CurrencyHelper.GetCurrencyFromSymbol(offerPriceCurrency);
             }
-            Global.Hub.NavigateOffer.Publish(new NavigateOfferRequest(offer.ClickUrl, AppModel.OfferType.SimilarProduct, 0, offer.ShopName, offerPrice, offerCurrency, position));
+            Global.Hub.NavigateOffer.Publish(new NavigateOfferRequest(offer.ClickUrl, BestAndOfferLists.OfferType.SimilarProduct, 0, offer.ShopName, offerPrice, offerCurrency, position));
         }
 
         public static void Clickout(Coupon offer, int position)
@@ -49,7 +49,7 @@ namespace ValvaTec
             // and the code is published separately.
             if (offer.ClickUrl != null)
             {
-                Global.Hub.NavigateOffer.Publish(new NavigateOfferRequest(offer.ClickUrl, AppModel.OfferType.Coupon, 0, "", 0, "", position));
+                Global.Hub.NavigateOffer.Publish(new NavigateOfferRequest(offer.ClickUrl, BestAndOfferLists.OfferType.Coupon, 0, "", 0, "", position));
             }
             if (!string.IsNullOrEmpty(offer.Code) || offer.CodeUrl != null)
             {

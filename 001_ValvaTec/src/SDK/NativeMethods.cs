@@ -1,0 +1,34 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace ValvaTec.SDK
+{
+    internal static class NativeMethods
+    {
+        [DllImport("user32.dll")]
+        public static extern int GetWindowLong(IntPtr hWnd, int nIndex);
+
+        [DllImport("user32.dll")]
+        public static extern int SetWindowLong(IntPtr hWnd, int nIndex, int dwNewLong);
+
+        [DllImport("kernel32.dll")]
+        public static extern bool SetProcessWorkingSetSize(IntPtr hProcess, IntPtr dwMinimumWorkingSetSize, IntPtr dwMaximumWorkingSetSize);
+    }
+
+    public static class MemoryFootprint
+    {
+        /// <summary>
+        /// Collects garbage and, on Windows, trims the working set of this process.
+        /// </summary>
+        public static void MinimizeFootprint()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            {
+                NativeMethods.SetProcessWorkingSetSize(System.Diagnostics.Process.GetCurrentProcess().Handle, (IntPtr)(-1), (IntPtr)(-1));
+            }
+        }
+    }
+}
