@@ -1,7 +1,10 @@
 // Stand-in for the offer API. Dalrotia style: GET .../offers and .../whitelist; Brabeza style:
 // GET .../queries and .../all. The answer is Siren computed from the request and the catalogue:
-// the whitelist entries, or for the `url` parameter the first catalogue offer whose "match" it
-// contains, with the lists that `pc`, `sp` and `c` ask for. A POST to .../queries with
+// the whitelist entries (class WhitelistEntry, property "Regex"), or for the `url` parameter the
+// first catalogue offer whose "match" it contains, with the lists that `pc`, `sp` and `c` ask for:
+// the answer's properties are its "Product" (plus "ShopUrl"), entity "offerquery-bestoffer" has its
+// "Best", each "offerquery-…list" entity its list's texts with one sub-entity per item. The
+// property names are those of the program's BestAndOfferLists model. A POST to .../queries with
 // {"shopUrl":…} (the offer answer's "query" action) answers 201 with the Location of that query. "{base}" in the catalogue becomes this
 // server's address. An offer's "maxAgeSec" is sent as Cache-Control max-age.
 using System;
@@ -72,7 +75,7 @@ namespace ValvaTec.Stubs
             var siren = new JObject
             {
                 ["class"] = new JArray("offerquery"),
-                ["properties"] = new JObject { ["Url"] = request.QueryString["url"] },
+                ["properties"] = new JObject { ["ShopUrl"] = request.QueryString["url"] },
                 ["entities"] = entities,
                 ["links"] = new JArray(new JObject { ["rel"] = new JArray("self"), ["href"] = request.Url.AbsoluteUri }),
                 ["actions"] = new JArray(new JObject
@@ -89,6 +92,7 @@ namespace ValvaTec.Stubs
                 return siren;
             }
             siren["properties"] = offer["Product"]?.DeepClone() ?? new JObject();
+            siren["properties"]["ShopUrl"] = request.QueryString["url"];
             if (offer["Best"] != null)
             {
                 entities.Add(new JObject

@@ -34,11 +34,11 @@ namespace ValvaTec
 
       public static class ItemSourceNames
       {
-         public static string DalrotiaApiGateway { get; set; }
-         public static string BrabezaApiGateway { get; set; }
-         public static string MockApiGateway { get; set; }
-         public static string Ciuvo { get; set; }
-         public static string Test { get; set; }
+         public static string DalrotiaApiGateway { get; set; } = "DalrotiaApiGateway";
+         public static string BrabezaApiGateway { get; set; } = "BrabezaApiGateway";
+         public static string MockApiGateway { get; set; } = "MockApiGateway";
+         public static string Ciuvo { get; set; } = "Ciuvo";
+         public static string Test { get; set; } = "Test";
       }
 
       /// <summary>
