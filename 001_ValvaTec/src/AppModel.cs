@@ -276,7 +276,7 @@ namespace ValvaTec
         private void HandleCouponClick(CouponClickRequest m)
         {
             CurrentCouponCode = new CouponCodeModel(m.Title, m.Text, m.Code, m.CodeUrl);
-            CodeWindowSingleton.Open();
+            Dispatch(() => CodeWindowSingleton.Open());
         }
 
         private void HandleConfigChanged(ConfigChangedNotification m)
