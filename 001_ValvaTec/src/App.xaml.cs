@@ -54,6 +54,7 @@ namespace ValvaTec
 				_program.ShowHelp();
 			}
 
+			ScreenClickTracker.Startup();
 			new OfferWindow();
 			if (Global.Config.HasTrayIcon)
 			{
@@ -114,6 +115,7 @@ namespace ValvaTec
 			if (_started)
 			{
 				Global.Model.Stop();
+				ScreenClickTracker.Shutdown();
 				_trayIcon?.Dispose();
 				_program.Stop();
 			}

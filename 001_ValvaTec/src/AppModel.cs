@@ -36,8 +36,9 @@ namespace ValvaTec
         public Dispatcher Dispatcher { get; private set; }
 
         /// <summary>
-        /// The browser window and page that the offer window belongs to; null while the page gets
-        /// no offers (no browser in front, paused, suspended or off the whitelist).
+        /// The browser window and page that the offer window belongs to; null while a new page's
+        /// query runs and while the page gets no offers (no browser in front, paused, suspended,
+        /// off the whitelist or none found).
         /// </summary>
         public BrowserInfo CurrentBrowser { get; set; }
 
@@ -51,7 +52,7 @@ namespace ValvaTec
         /// <summary>
         /// While true the offer window stays attached to its browser window: while its tutorial
         /// runs, the code window is open or its settings page is shown. (The info window is a
-        /// window of its own; the offer window's own Opened/Closed are what the hold acts on.)
+        /// window of its own.)
         /// </summary>
         public bool IsOnhold => _tutorial || _codeWindow || _settings;
 
@@ -79,6 +80,7 @@ namespace ValvaTec
 
             var hub = Global.Hub;
             hub.CouponClick.Subscribe(HandleCouponClick);
+            hub.TutorialBalloon.Subscribe(m => { if (!Global.Config.SeenTutorialBalloons.Contains(m.BalloonName)) Global.Config.SeenTutorialBalloons += m.BalloonName + ","; });
             hub.CloseOfferClick.Subscribe(m => { if (m.Url != null) _history.Suspend(m.Url); });
             hub.ConfigChanged.Subscribe(HandleConfigChanged);
             hub.TutorialStarted.Subscribe(m => _tutorial = true);
@@ -156,7 +158,7 @@ namespace ValvaTec
                 var wanted = entry != null && !config.Paused && !_history.IsSuspended(url);
                 Log.Verbose(string.Format("{0} {1}", url?.AbsoluteUri, wanted ? "query" : "none"), "SetBrowserPage");
 
-                CurrentBrowser = wanted ? new BrowserInfo { Wnd = wnd, Url = url } : null;
+                CurrentBrowser = null;
                 Global.Hub.BrowserChanged.Publish(new BrowserChangedNotification());
                 if (!wanted)
                 {
@@ -173,11 +175,11 @@ namespace ValvaTec
                 // Prices are parsed with the UI culture, as the clickouts do.
                 var culture = Thread.CurrentThread.CurrentUICulture;
                 var clientId = config.ClientId;
-                Task.Run(() => Query(request, url, entry.Domain, culture, clientId, showPriceComparison, showSimilarProducts, showCoupons));
+                Task.Run(() => Query(request, wnd, url, entry.Domain, culture, clientId, showPriceComparison, showSimilarProducts, showCoupons));
             });
         }
 
-        private void Query(int request, Uri url, string domain, CultureInfo culture, string clientId, bool showPriceComparison, bool showSimilarProducts, bool showCoupons)
+        private void Query(int request, IntPtr wnd, Uri url, string domain, CultureInfo culture, string clientId, bool showPriceComparison, bool showSimilarProducts, bool showCoupons)
         {
             var region = Global.Config.Culture;
             Global.Tracker.RequestEvent(region, domain, 0, "", "");
@@ -226,6 +228,7 @@ namespace ValvaTec
                 {
                     return;
                 }
+                CurrentBrowser = offers != null ? new BrowserInfo { Wnd = wnd, Url = url } : null;
                 CurrentOffers = offers;
                 // On new offers the offer window goes back to its main page without SettingsClosed.
                 _settings = false;

@@ -176,7 +176,7 @@ namespace ValvaTec
 
     /// <summary>
     /// Exactly one option is set, except when Paused is set with no duration flag, which leaves all
-    /// four false. The fields change without PropertyChanged, so bound views keep their old state.
+    /// four false. The fields change without PropertyChanged; HandleConfigChanged notifies the view.
     /// </summary>
     private void PopulateActiveStateFromModel()
     {
@@ -216,6 +216,10 @@ namespace ValvaTec
         case "PausedOneDay":
           // Any change to a pause flag rebuilds all four options from config.
           PopulateActiveStateFromModel();
+          OnPropertyChanged(nameof(IsActiveStateActive));
+          OnPropertyChanged(nameof(IsActiveState12H));
+          OnPropertyChanged(nameof(IsActiveState24H));
+          OnPropertyChanged(nameof(IsActiveStateInactive));
           break;
 
         case "ShowCoupons":

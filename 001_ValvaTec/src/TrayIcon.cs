@@ -65,6 +65,7 @@ namespace ValvaTec
             Global.Hub.FeedbackHasData.Subscribe(HandleFeedbackHasData);
             Global.Hub.ConfigChanged.Subscribe(HandleConfigChanged);
             Global.Hub.ShowActiveNotification.Subscribe(HandleShowActiveNotification);
+            HandleConfigChanged(new ConfigChangedNotification(nameof(AppConfig.Paused)));
         }
 
         private void InitializeComponent()

@@ -84,7 +84,8 @@ namespace ValvaTec.Tests
             page.TutorialBalloonNotification.Execute("CouponLinkBalloon");
             Assert.Equal(new[] { "CouponLinkBalloon" }, shown);
 
-            config.SeenTutorialBalloons = "BestPriceComparisonBalloon,CouponLinkBalloon";
+            page.TutorialBalloonNotification.Execute("BestPriceComparisonBalloon");
+            Assert.Equal("CouponLinkBalloon,BestPriceComparisonBalloon,", config.SeenTutorialBalloons);
             Global.Hub.OffersChanged.Publish(new OffersChangedNotification());
             Assert.Null(page.BestPriceComparisonBalloon);
             Assert.Null(page.OfferListLinks[0].Balloon.Back);

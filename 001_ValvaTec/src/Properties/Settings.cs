@@ -1,8 +1,8 @@
 namespace ValvaTec.Properties {
     /// <summary>
     ///   The user settings that AppConfig reads and writes (written by hand, no Settings.settings).
-    ///   The API addresses default to the local stand-in server (stubs/); override them with
-    ///   Name=value on the command line.
+    ///   The API addresses default to placeholder hosts; Name=value on the command line points
+    ///   them at the stand-in server (stubs/).
     /// </summary>
     public sealed class Settings : global::System.Configuration.ApplicationSettingsBase {
         
