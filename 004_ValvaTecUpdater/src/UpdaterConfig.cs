@@ -39,14 +39,14 @@ namespace ValvaTec.Updater
         public bool InitializeFromRegistry { get; set; } = true;
         public string RegistryCompanyName { get; set; } = "calmevik";
         public string RegistryProductName { get; set; } = "SmartShopper";
-        public string RegistryConfigKey { get; set; } = "";
+        public string RegistryConfigKey { get; set; } = "Config";
 
         // Client id: "DalrotiaRegistryKeyIdExtractor" or else the PersistentClientId
         public string UniqueIdSafeName { get; set; } = "PersistentClientId";
         public string ClientId { get; set; } = "";
 
         // Update check (DoUpdate)
-        public string CheckUrl { get; set; } = "";
+        public string CheckUrl { get; set; } = "https://update.valvatec.example/update";
         public int ProductId { get; set; } = 1;
         public string ProductVersion { get; set; } = GetAssemblyVersion();
         public string LicenseNumber { get; set; } = "";
@@ -66,7 +66,7 @@ namespace ValvaTec.Updater
 
         // Uninstall event (DoUninstallSignal)
         public DalrotiaStyleMixPanelUninstallSender.ConfigSet MixPanelConfig { get; set; } =
-            new DalrotiaStyleMixPanelUninstallSender.ConfigSet { Version = GetAssemblyVersion() };
+            new DalrotiaStyleMixPanelUninstallSender.ConfigSet { ApiUrl = "https://analytics.valvatec.example/track", Token = "YOUR_MIXPANEL_TOKEN", Version = GetAssemblyVersion() };
 
         public UpdaterConfig()
         {

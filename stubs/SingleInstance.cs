@@ -1,3 +1,5 @@
+// Stand-in for the WPF sample's Microsoft.Shell.SingleInstance that ISingleInstanceApp belongs to
+// (outside code that no package serves), compiled into the main program.
 using System;
 using System.Collections.Generic;
 using System.IO;
