@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Text;
-using System.Web;
 using Newtonsoft.Json.Linq;
 
 namespace ValvaTec.Stubs
@@ -40,7 +39,8 @@ namespace ValvaTec.Stubs
             }
             try
             {
-                var data = HttpUtility.ParseQueryString(body)["data"];
+                // The client sends the Base64 as it is, so a "+" in it stays a "+" (no form decoding).
+                var data = Uri.UnescapeDataString(body.Substring(body.IndexOf("data=", StringComparison.Ordinal) + 5));
                 var batch = JArray.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(data)));
                 lock (m_Events)
                 {

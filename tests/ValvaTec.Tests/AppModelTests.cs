@@ -8,7 +8,6 @@ using System.Threading;
 using System.Windows.Threading;
 using main::ValvaTec;
 using main::ValvaTec.SDK;
-using Newtonsoft.Json.Linq;
 using ValvaTec.Common;
 using ValvaTec.Stubs;
 using Xunit;
@@ -70,7 +69,10 @@ namespace ValvaTec.Tests
             m_Notes.Clear();
             m_Answered.Reset();
             Global.Model.SetBrowserPage(new IntPtr(42), new Uri(url));
-            Thread.Sleep(100);
+            // A call queued behind SetBrowserPage's (Mono's Dispatcher.Invoke does not return).
+            var passed = new ManualResetEventSlim(Global.Model.Dispatcher == null);
+            Global.Model.Dispatcher?.BeginInvoke(DispatcherPriority.Normal, new Action(passed.Set));
+            Assert.True(passed.Wait(TimeSpan.FromSeconds(10)));
             if (m_Notes.Any(n => n.StartsWith("Busy")))
             {
                 Assert.True(m_Answered.Wait(TimeSpan.FromSeconds(20)));
@@ -79,17 +81,6 @@ namespace ValvaTec.Tests
             {
                 return m_Notes.Select(n => n.Split('@')[0]).ToList();
             }
-        }
-
-        /// <summary>The names of this test's events at the collector, once count have come.</summary>
-        private List<JObject> Events(int count)
-        {
-            Func<List<JObject>> mine = () => m_Stub.Server.Analytics.Events.Where(e => (string)e["properties"]["token"] == m_Token).ToList();
-            for (var i = 0; i < 100 && mine().Count < count; i++)
-            {
-                Thread.Sleep(50);
-            }
-            return mine();
         }
 
         private void Print(BestAndOfferLists offers)
@@ -141,7 +132,7 @@ namespace ValvaTec.Tests
             Assert.Equal(BestAndOfferLists.AdvantageType.Percent, coupon.AdvantageType);
             Assert.Equal(new Uri(m_Stub.Server.BaseUrl + "couponcode/c10"), coupon.CodeUrl);
 
-            var events = Events(6);
+            var events = m_Stub.Events(m_Token, 6);
             Assert.Equal(new[] { "Impression", "PositiveResult", "Request", "Result", "Signup", "Whitelist Loaded" }, events.Select(e => (string)e["event"]).OrderBy(n => n));
             var result = events.Single(e => (string)e["event"] == "Result")["properties"];
             Assert.Equal("shop.example", (string)result["Context Domain"]);
@@ -168,7 +159,7 @@ namespace ValvaTec.Tests
             config.Paused = true;
             Assert.Equal(new[] { "BrowserChanged" }, Page(ShopPage + "?page=2"));
             Assert.Null(Global.Model.CurrentOffers);
-            Assert.Equal(0, Events(1).Count(e => (string)e["event"] == "Request"));
+            Assert.Equal(new[] { "ClientDeactivated", "Whitelist Loaded" }, m_Stub.Events(m_Token, 2).Select(e => (string)e["event"]).OrderBy(n => n));
         }
 
         [Fact]
@@ -239,11 +230,10 @@ namespace ValvaTec.Tests
             Global.Model.Start().Wait();
 
             config.PausedHalfDay = true;
-            Thread.Sleep(200);
             Assert.True(config.Paused);
             config.PauseStart = DateTime.UtcNow.AddSeconds(-config.PauseHalfDaySec);
 
-            Assert.Equal(new[] { "ClientActivated", "ClientDeactivated" }, Events(3).Select(e => (string)e["event"]).Where(n => n.StartsWith("Client")).OrderBy(n => n));
+            Assert.Equal(new[] { "ClientActivated", "ClientDeactivated", "Whitelist Loaded" }, m_Stub.Events(m_Token, 3).Select(e => (string)e["event"]).OrderBy(n => n));
             Assert.False(config.Paused || config.PausedHalfDay);
         }
     }

@@ -23,37 +23,37 @@ namespace ValvaTec.Tests
         {
             public Sender(ConfigSet config) : base(config) { }
             public void Add(string name) => AddEvent(new DalrotiaMixPanelEventFactory(Config).MakeEvent(name));
-        }
-
-        private static void WaitFor(Func<bool> condition)
-        {
-            for (var i = 0; i < 100 && !condition(); i++)
-            {
-                Thread.Sleep(50);
-            }
+            public void Send() => SendPendingEvents();
         }
 
         [Fact]
         public void AnalyticsBatchesAreDroppedAfterOneAndKeptAfterAnyOtherAnswer()
         {
             var collector = m_Stub.Server.Analytics;
-            var sender = new Sender(new MixPanelClient.ConfigSet { ApiUrl = m_Stub.Url("track").AbsoluteUri, Token = "t", Unbuffered = true });
-            var prefix = Guid.NewGuid().ToString();
-            Func<IEnumerable<string>> received = () => collector.Events.Select(e => (string)e["event"]).Where(n => n.StartsWith(prefix));
+            var token = Guid.NewGuid().ToString();
+            var sender = new Sender(new MixPanelClient.ConfigSet { ApiUrl = m_Stub.Url("track").AbsoluteUri, Token = token, Unbuffered = true });
+            Func<IEnumerable<string>> received = () => m_Stub.Events(token, 0).Select(e => (string)e["event"]).OrderBy(n => n);
+            var refused = new ManualResetEventSlim();
+            Log.LogHandler = (level, context, message) => { if (context == "SendStringComplete") refused.Set(); };
+            try
+            {
+                collector.ForcedAnswer = "0";
+                sender.Add("A");
+                Assert.True(refused.Wait(TimeSpan.FromSeconds(10)));
+            }
+            finally
+            {
+                collector.ForcedAnswer = null;
+                Log.LogHandler = null;
+            }
+            sender.Add("B");
+            sender.Add("C");
+            // A kept batch goes out with a later send, whichever comes after its answer.
+            Assert.True(StubFixture.WaitFor(() => { sender.Send(); return received().Count() >= 3; }));
+            sender.Add("D");
 
-            collector.ForcedAnswer = "0";
-            sender.Add(prefix + "A");
-            WaitFor(() => collector.Batches > 0);
-            Thread.Sleep(300);
-            collector.ForcedAnswer = null;
-            sender.Add(prefix + "B");
-            WaitFor(() => received().Count() == 2);
-            Thread.Sleep(300);
-            sender.Add(prefix + "C");
-            WaitFor(() => received().Count() == 3);
-
-            Assert.Equal(new[] { "A", "B", "C" }, received().Select(n => n.Substring(prefix.Length)));
-            Assert.Equal("t", (string)collector.Events.Last()["properties"]["token"]);
+            Assert.True(StubFixture.WaitFor(() => received().Contains("D")));
+            Assert.Equal(new[] { "A", "B", "C", "D" }, received());
         }
 
         [Fact]
@@ -62,12 +62,18 @@ namespace ValvaTec.Tests
             var client = new CouponCodeClient(new CouponCodeClient.ConfigSet());
             string code = null, unknown = null;
             var done = new ManualResetEvent(false);
-
-            client.RequestCouponCode(m_Stub.Url("couponcode/nothing"), c => unknown = c);
-            client.RequestCouponCode(m_Stub.Url("couponcode/c10"), c => { code = c; done.Set(); });
-
-            Assert.True(done.WaitOne(5000));
-            Thread.Sleep(300);
+            var failed = new ManualResetEventSlim();
+            Log.LogHandler = (level, context, message) => { if (context == "RequestCouponCode" && level == Log.Level.Warning) failed.Set(); };
+            try
+            {
+                client.RequestCouponCode(m_Stub.Url("couponcode/nothing"), c => unknown = c);
+                client.RequestCouponCode(m_Stub.Url("couponcode/c10"), c => { code = c; done.Set(); });
+                Assert.True(done.WaitOne(5000) && failed.Wait(5000));
+            }
+            finally
+            {
+                Log.LogHandler = null;
+            }
             Assert.Equal("FEST10", code);
             Assert.Null(unknown);
         }

@@ -1,11 +1,13 @@
 extern alias main;
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using main::Microsoft.Shell;
 using main::ValvaTec;
+using main::ValvaTec.Properties;
 using main::ValvaTec.SDK;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
@@ -49,81 +51,82 @@ namespace ValvaTec.Tests
             return program;
         }
 
-        private List<JToken> Sent(string name)
-        {
-            Func<List<JToken>> mine = () => m_Stub.Server.Analytics.Events.Where(e => (string)e["properties"]["token"] == m_Token && (string)e["event"] == name).Select(e => e["properties"]).ToList();
-            for (var i = 0; i < 100 && mine().Count == 0; i++)
-            {
-                Thread.Sleep(50);
-            }
-            return mine();
-        }
-
         private static string TempFolder()
         {
             return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N"))).FullName;
         }
 
+        private static List<string> Names(List<JObject> events) => events.Select(e => (string)e["event"]).OrderBy(n => n).ToList();
+
         [Fact]
-        public void ClickoutSendsItsEventAndOpensTheOfferWithTheDefaultBrowser()
+        public void ClickoutHelpAndFeedbackOpenTheirPagesInTheBrowserOnAFirstRun()
         {
             const string userChoice = @"SOFTWARE\Microsoft\Windows\Shell\Associations\UrlAssociations\http\UserChoice";
-            var opened = Path.Combine(TempFolder(), "opened.txt");
-            var browser = Path.Combine(Path.GetDirectoryName(opened), "browser.sh");
-            File.WriteAllText(browser, "echo \"$1\" > " + opened + "\n");
+            var folder = TempFolder();
+            var opened = Path.Combine(folder, "opened.txt");
+            var browser = Path.Combine(folder, "browser.sh");
+            File.WriteAllText(browser, "echo \"$1\" >> " + opened + "\n");
             // The default browser as Windows registers it, in Mono's registry.
             using (var key = Registry.CurrentUser.CreateSubKey(userChoice)) key.SetValue("ProgId", "ValvaTecTestBrowser");
             using (var key = Registry.ClassesRoot.CreateSubKey(@"ValvaTecTestBrowser\shell\open\command")) key.SetValue(null, "\"/bin/sh\" \"" + browser + "\" \"%1\"");
+            // Mono's Process.Start(url) runs the program at the URL's path under a PATH folder.
+            string help = Resources.Program_HelpUrl, feedback = Resources.Program_FeedbackUrl, path = Environment.GetEnvironmentVariable("PATH");
+            foreach (var page in new[] { help, feedback })
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(folder + "/" + page));
+                File.WriteAllText(folder + "/" + page, "#!/bin/sh\necho " + page + " >> " + opened + "\n");
+            }
+            Process.Start("chmod", "-R +x " + folder).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", folder + ":" + path);
             try
             {
                 MainProgram.Fresh();
                 var program = Started();
-                // A link this long goes to the browser's command line (a short one to Process.Start, which opens no URL under Mono).
+                // A link this long goes to the browser's command line, a short one to Process.Start.
                 var url = new Uri("http://shop.example/offer/" + new string('a', 2000));
-                Global.Hub.NavigateOffer.Publish(new NavigateOfferRequest(url, BestAndOfferLists.OfferType.SimilarProduct, 0, "plus.de", 49.9, "EUR", 3));
+                Global.Hub.NavigateOffer.Publish(new NavigateOfferRequest(url, BestAndOfferLists.OfferType.PriceComparison, 6.11, "plus.de", 88.95, "EUR", 3));
+                Global.Hub.ShowProgramHelp.Publish(new ShowProgramHelpRequest());
+                Global.Hub.ShowProgramFeedback.Publish(new ShowProgramFeedbackRequest());
 
-                var clickout = Sent("Clickout").Single();
-                Assert.Equal("similarproduct", (string)clickout["Type"]);
-                Assert.Equal("plus.de", (string)clickout["Shop Name"]);
-                Assert.Equal(3, (int)clickout["Item Position"]);
-                for (var i = 0; i < 100 && !File.Exists(opened); i++)
-                {
-                    Thread.Sleep(50);
-                }
-                Assert.Equal(url.AbsoluteUri, File.ReadAllText(opened).Trim());
+                var events = m_Stub.Events(m_Token, 3);
+                Assert.Equal(new[] { "Clickout", "FirstRun", "Start" }, Names(events));
+                var clickout = events.Single(e => (string)e["event"] == "Clickout")["properties"];
+                Assert.Equal(new object[] { "pricecomparison", "plus.de", 88.95, "EUR", 6.11, 3 }, new object[] { (string)clickout["Type"],
+                    (string)clickout["Shop Name"], (double)clickout["Price"], (string)clickout["Currency"], (double)clickout["Saving Percent"], (int)clickout["Item Position"] });
+                Assert.True(StubFixture.WaitFor(() => File.Exists(opened) && File.ReadAllText(opened).Count(c => c == '\n') == 3));
+                Assert.Equal(new[] { url.AbsoluteUri, help, feedback }.OrderBy(u => u), File.ReadAllLines(opened).OrderBy(u => u));
                 program.Stop();
             }
             finally
             {
+                Environment.SetEnvironmentVariable("PATH", path);
                 Registry.CurrentUser.DeleteSubKeyTree(userChoice);
                 Registry.ClassesRoot.DeleteSubKeyTree("ValvaTecTestBrowser");
             }
         }
 
         [Fact]
-        public void ACouponClickSetsTheCouponWhoseCodeComesFromItsCodeUrl()
+        public void ACouponClickSetsTheCurrentCouponCode()
         {
             MainProgram.Fresh();
             Assert.NotNull(Global.Model);
 
             Global.Hub.CouponClick.Publish(new CouponClickRequest("Gutscheincode", "10 % Rabatt", null, m_Stub.Url("couponcode/c10")));
-            var coupon = Global.Model.CurrentCouponCode;
-            Assert.Equal("Gutscheincode", coupon.Title);
 
-            // As the code window's page fetches it.
-            string code = null;
-            var done = new ManualResetEventSlim();
-            new CouponCodeClient(Global.Config.CouponCodeClientConfig).RequestCouponCode(coupon.CodeUrl, c => { code = c; done.Set(); });
-            Assert.True(done.Wait(TimeSpan.FromSeconds(10)));
-            Assert.Equal("FEST10", code);
+            Assert.Equal("Gutscheincode", Global.Model.CurrentCouponCode.Title);
+            Assert.Equal(m_Stub.Url("couponcode/c10"), Global.Model.CurrentCouponCode.CodeUrl);
         }
 
         [Fact]
-        public void ACrashReportIsSentOnTheNextStartAndDeleted()
+        public void ACrashReportIsSentOnTheNextStartAndDeletedAndANewVersionSendsUpdate()
         {
             MainProgram.Fresh();
             var folder = TempFolder();
-            Global.Crash = new CrashReport { BaseFolder = folder, ReportFolder = Path.Combine(folder, "%TIMESTAMP%") };
+            Global.Crash = new CrashReport { BaseFolder = folder, ReportFolder = Path.Combine(folder, "%TIMESTAMP%"), MaxLogLines = 6 };
+            for (var i = 0; i < 8; i++)
+            {
+                Global.Crash.AppendLog("line " + i);
+            }
             try
             {
                 throw new InvalidOperationException("boom");
@@ -135,13 +138,22 @@ namespace ValvaTec.Tests
             var crashId = Global.Crash.CrashId;
             Assert.Single(Directory.GetDirectories(folder));
 
-            MainProgram.Fresh();
+            // The next start, after a run of version 0.9.
+            var config = MainProgram.Fresh();
+            config.FirstStart = false;
+            config.Version = "0.9";
+            config.DalrotiaMixPanelRuntimeDataSinkConfig.MaxCrashReportListLinesByAttribute["LogLines"] = 4;
             Global.Crash = new CrashReport { BaseFolder = folder };
             Started().Stop();
 
-            var sent = Sent("CrashReport").Single();
+            var events = m_Stub.Events(m_Token, 4);
+            Assert.Equal(new[] { "CrashReport", "Quit", "Start", "Update Success" }, Names(events));
+            Assert.Equal("0.9", (string)events.Single(e => (string)e["event"] == "Update Success")["properties"]["Client Previous Version"]);
+            var sent = events.Single(e => (string)e["event"] == "CrashReport")["properties"];
             Assert.Equal(crashId, (string)sent["Event Id"]);
             Assert.Equal("boom", (string)sent["ExceptionMessages 000"]);
+            Assert.Equal(new[] { "line 2", "line 3", "... 2 lines removed ...", "line 6", "line 7", null },
+                Enumerable.Range(0, 6).Select(i => (string)sent["LogLines " + i.ToString("D3")]));
             Assert.Empty(Directory.GetDirectories(folder));
         }
 

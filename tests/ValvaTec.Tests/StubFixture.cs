@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Newtonsoft.Json.Linq;
 using ValvaTec.Stubs;
 using Xunit;
 
@@ -12,6 +16,25 @@ namespace ValvaTec.Tests
         public Uri Url(string path = "") => new Uri(Server.BaseUrl + path);
 
         public void Dispose() => Server.Dispose();
+
+        /// <summary>Whether condition became true within ten seconds.</summary>
+        public static bool WaitFor(Func<bool> condition)
+        {
+            var end = DateTime.UtcNow.AddSeconds(10);
+            while (!condition() && DateTime.UtcNow < end)
+            {
+                Thread.Sleep(20);
+            }
+            return condition();
+        }
+
+        /// <summary>The events at the stub collector that carry token, once count of them have come (or ten seconds passed).</summary>
+        public List<JObject> Events(string token, int count)
+        {
+            Func<List<JObject>> mine = () => Server.Analytics.Events.Where(e => (string)e["properties"]["token"] == token).ToList();
+            WaitFor(() => mine().Count >= count);
+            return mine();
+        }
     }
 
     [CollectionDefinition("stub")]

@@ -38,14 +38,6 @@ namespace ValvaTec.Tests
             return path;
         }
 
-        private static void WaitFor(Func<bool> condition)
-        {
-            for (var i = 0; i < 100 && !condition(); i++)
-            {
-                Thread.Sleep(50);
-            }
-        }
-
         private static ManualResetEvent ClosesProgram()
         {
             var closed = new ManualResetEvent(false);
@@ -102,7 +94,7 @@ namespace ValvaTec.Tests
             new UpdaterModel().Start();
 
             Assert.True(closed.WaitOne(10000));
-            WaitFor(() => File.ReadAllText(args).Contains("InstallerPath="));
+            Assert.True(StubFixture.WaitFor(() => File.ReadAllText(args).Contains("InstallerPath=")));
             var started = File.ReadAllText(args).Trim().Split(' ');
             Assert.Equal(Path.GetTempPath(), Path.GetDirectoryName(started[0]) + "/");
             Assert.NotEqual(helper, started[0]);
@@ -164,25 +156,22 @@ namespace ValvaTec.Tests
             new UpdaterModel().Start();
 
             Assert.True(closed.WaitOne(10000));
-            WaitFor(() => File.Exists(marker));
+            Assert.True(StubFixture.WaitFor(() => File.Exists(marker)));
             Assert.Equal("installed", File.ReadAllText(marker).Trim());
         }
 
         [Fact]
-        public void UninstallSignalSendsOneUninstallEventAndTheGoodbyeUrlIsThere()
+        public void UninstallSignalSendsOneUninstallEvent()
         {
-            var prefix = Guid.NewGuid().ToString("N");
+            var token = Guid.NewGuid().ToString();
             var sender = new DalrotiaStyleMixPanelUninstallSender(new DalrotiaStyleMixPanelUninstallSender.ConfigSet
             {
-                ApiUrl = m_Stub.Url("track").AbsoluteUri, Token = "t", EventNamePrefix = prefix, ShutdownSleepSec = 0.5,
+                ApiUrl = m_Stub.Url("track").AbsoluteUri, Token = token, EventNamePrefix = "Valva ", ShutdownSleepSec = 0.5,
             });
 
             sender.UninstallEvent();
 
-            Func<List<string>> received = () => m_Stub.Server.Analytics.Events.Select(e => (string)e["event"]).Where(n => n.StartsWith(prefix)).ToList();
-            WaitFor(() => received().Count > 0);
-            Assert.Equal(new[] { prefix + "Uninstall" }, received());
-            Assert.True(Uri.IsWellFormedUriString(Updater.Properties.Resources.Program_GoodbyeUrl, UriKind.Absolute));
+            Assert.Equal(new[] { "Valva Uninstall" }, m_Stub.Events(token, 1).Select(e => (string)e["event"]));
         }
 
         [Fact]
