@@ -190,6 +190,8 @@ namespace ValvaTec
 		private void HandleCloseCommand(object obj)
 		{
 			Common.Log.User("OfferWindow", "HandleCloseCommand");
+			// Like a clickout, closing ends the tutorial first, which would otherwise keep the window.
+			TutorialActive = false;
 			// The close notification carries the URL captured at the last offer change, which is
 			// null if no change has come in yet.
 			Global.Hub.CloseOfferClick.Publish(new CloseOfferClickNotification(CurrentUrl));
