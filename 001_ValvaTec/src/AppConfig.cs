@@ -1122,6 +1122,16 @@ namespace ValvaTec
 
 
       /// <summary>
+      ///   Secrecy is decided by the option name alone, case-insensitively: any key containing
+      ///   "Password" or "ApiKey" is a secret.
+      /// </summary>
+      public static bool IsSecret(string key)
+      {
+         return key.IndexOf("Password", StringComparison.OrdinalIgnoreCase) >= 0
+                || key.IndexOf("ApiKey", StringComparison.OrdinalIgnoreCase) >= 0;
+      }
+
+      /// <summary>
       ///   Parses commandline option:=value pairs.
       /// </summary>
       /// <param name="args">command line options</param>
@@ -1168,11 +1178,9 @@ namespace ValvaTec
                {
                   try
                   {
-                     // Secrecy is decided by the option name alone, case-insensitively. Any key
-                     // containing "Password" or "ApiKey" has its value masked, and for unknown
-                     // secret keys only the key is logged, never the full argument.
-                     bool isSecret = tokens[0].IndexOf("Password", StringComparison.OrdinalIgnoreCase) >= 0
-                                     || tokens[0].IndexOf("ApiKey", StringComparison.OrdinalIgnoreCase) >= 0;
+                     // A secret key (IsSecret) has its value masked, and for unknown secret keys
+                     // only the key is logged, never the full argument.
+                     bool isSecret = IsSecret(tokens[0]);
                      // Set returns false for names it does not know, which is logged as a warning
                      // instead of failing. Conversion errors from Set are caught below, so one bad
                      // option does not stop the remaining ones.

@@ -56,9 +56,7 @@ namespace ValvaTec
             Log.Info("<name=value> | Set config option:", "ShowHelp");
             foreach (var key in Global.Config.GetAll().Keys.Except(new[] { "Mode", "IsInitialized" }))
             {
-                bool isSecret = key.IndexOf("Password", StringComparison.OrdinalIgnoreCase) >= 0
-                                || key.IndexOf("ApiKey", StringComparison.OrdinalIgnoreCase) >= 0;
-                Log.Info(string.Format("  {0}={1}", key, isSecret ? "***" : Global.Config.Get(key)), "ShowHelp");
+                Log.Info(string.Format("  {0}={1}", key, AppConfig.IsSecret(key) ? "***" : Global.Config.Get(key)), "ShowHelp");
             }
         }
 
