@@ -36,9 +36,9 @@ namespace ValvaTec
         public Dispatcher Dispatcher { get; private set; }
 
         /// <summary>
-        /// The browser window and page that the offer window belongs to; null while a new page's
-        /// query runs and while the page gets no offers (no browser in front, paused, suspended,
-        /// off the whitelist or none found).
+        /// The browser window and page that the offer window belongs to; null while the page gets
+        /// no offers (no browser in front, paused, suspended, off the whitelist or none found).
+        /// While a new page's query runs it keeps the earlier page's, until the answer comes.
         /// </summary>
         public BrowserInfo CurrentBrowser { get; set; }
 
@@ -145,8 +145,9 @@ namespace ValvaTec
 
         /// <summary>
         /// A new page in the browser window wnd (url null: no browser page in front).
-        /// BrowserChanged; then, unless paused, suspended or off the whitelist, the query on a
-        /// worker thread, whose answer becomes CurrentOffers.
+        /// Unless paused, suspended or off the whitelist, the query on a worker thread, whose answer
+        /// becomes CurrentOffers; the offer window stays as it is until then. A page with no query
+        /// gets BrowserChanged with no browser.
         /// </summary>
         public void SetBrowserPage(IntPtr wnd, Uri url)
         {
@@ -158,10 +159,10 @@ namespace ValvaTec
                 var wanted = entry != null && !config.Paused && !_history.IsSuspended(url);
                 Log.Verbose(string.Format("{0} {1}", url?.AbsoluteUri, wanted ? "query" : "none"), "SetBrowserPage");
 
-                CurrentBrowser = null;
-                Global.Hub.BrowserChanged.Publish(new BrowserChangedNotification());
                 if (!wanted)
                 {
+                    CurrentBrowser = null;
+                    Global.Hub.BrowserChanged.Publish(new BrowserChangedNotification());
                     // The tray icon leaves its "found" image; while paused it keeps its paused one.
                     if (!config.Paused)
                     {

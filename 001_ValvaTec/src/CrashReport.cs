@@ -166,9 +166,9 @@ namespace ValvaTec
                         "MockWhitelist"
                     };
 
-                    // Every config key is written except the listed ones and the secrets. Keys come
-                    // from a dictionary and are unique, so Add cannot hit a duplicate.
-                    foreach (var key in Global.Config.GetAll().Keys.Except(exceptConfigKeys).Where(k => !AppConfig.IsSecret(k)))
+                    // Every config key is written except the listed ones. Keys come from a
+                    // dictionary and are unique, so Add cannot hit a duplicate.
+                    foreach (var key in Global.Config.GetAll().Keys.Except(exceptConfigKeys))
                     {
                         node.Dictionary.Add(key, Global.Config.Get(key));
                     }

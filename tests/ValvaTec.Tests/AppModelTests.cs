@@ -113,7 +113,7 @@ namespace ValvaTec.Tests
                 Global.Model.Use(dispatcher);
                 Global.Model.Start().Wait();
 
-                Assert.Equal(new[] { "BrowserChanged", "Busy", "OffersChanged", "HasData" }, Page(ShopPage));
+                Assert.Equal(new[] { "Busy", "OffersChanged", "HasData" }, Page(ShopPage));
                 Assert.All(m_Notes, n => Assert.EndsWith("@" + thread.ManagedThreadId, n));
             }
             finally
@@ -172,7 +172,7 @@ namespace ValvaTec.Tests
             Log.LogHandler = (level, context, message) => { if (context == "Query") warnings.Add(message); };
             try
             {
-                Assert.Equal(new[] { "BrowserChanged", "Busy", "OffersChanged", "Idle" }, Page(ShopPage));
+                Assert.Equal(new[] { "Busy", "OffersChanged", "Idle" }, Page(ShopPage));
             }
             finally
             {
@@ -188,7 +188,7 @@ namespace ValvaTec.Tests
             Fresh("ItemSourceName=BrabezaApiGateway", "ShowSimilarProducts=false");
             Global.Model.Start().Wait();
 
-            Assert.Equal(new[] { "BrowserChanged", "Busy", "OffersChanged", "HasData" }, Page(ShopPage));
+            Assert.Equal(new[] { "Busy", "OffersChanged", "HasData" }, Page(ShopPage));
             Assert.Equal("plus.de", Global.Model.CurrentOffers.Best.PriceComparison.ShopName);
             Assert.Equal(2, Global.Model.CurrentOffers.OfferLists.Count);
         }
@@ -201,7 +201,7 @@ namespace ValvaTec.Tests
             config.DalrotiaWhitelist.WhitelistApiUrl = m_Stub.Url("dalrotia/");
             Global.Model.Start().Wait();
 
-            Assert.Equal(new[] { "BrowserChanged", "Busy", "OffersChanged", "HasData" }, Page(ShopPage));
+            Assert.Equal(new[] { "Busy", "OffersChanged", "HasData" }, Page(ShopPage));
             var offers = Global.Model.CurrentOffers;
             Print(offers);
             Assert.Equal(BestAndOfferLists.OfferType.Coupon, offers.Best.Type);
@@ -215,11 +215,12 @@ namespace ValvaTec.Tests
             Fresh("ItemSourceName=Test");
             Global.Model.Start().Wait();
 
-            Assert.Equal(new[] { "BrowserChanged", "Busy", "OffersChanged", "HasData" }, Page("https://any.example/"));
+            Assert.Equal(new[] { "Busy", "OffersChanged", "HasData" }, Page("https://any.example/"));
             Assert.IsType<DomainModelTestData.Complete>(Global.Model.CurrentOffers);
-            Page("https://any.example/couponasbest");
+            // A second page in a row keeps the window until its answer: no BrowserChanged.
+            Assert.Equal(new[] { "Busy", "OffersChanged", "HasData" }, Page("https://any.example/couponasbest"));
             Assert.IsType<DomainModelTestData.CouponAsBest>(Global.Model.CurrentOffers);
-            Assert.Equal(new[] { "BrowserChanged", "Busy", "OffersChanged", "Idle" }, Page("https://any.example/NoOffers"));
+            Assert.Equal(new[] { "Busy", "OffersChanged", "Idle" }, Page("https://any.example/NoOffers"));
             Assert.Null(Global.Model.CurrentOffers);
         }
 

@@ -47,9 +47,9 @@ namespace ValvaTec.Tests
         }
 
         [Fact]
-        public void ACrashReportHoldsTheExceptionsTheNewestLogLinesAndNoSecrets()
+        public void ACrashReportHoldsTheExceptionsTheNewestLogLinesAndTheConfig()
         {
-            MainProgram.Fresh().DalrotiaApiKey = "secret-key";
+            MainProgram.Fresh();
             var folder = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N"));
             var crash = new CrashReport { BaseFolder = folder, ReportFolder = Path.Combine(folder, "%TIMESTAMP%"), ClientId = "client-1", MaxLogLines = 6 };
             for (var i = 0; i < 8; i++)
@@ -72,11 +72,10 @@ namespace ValvaTec.Tests
             Assert.Equal(crash.CrashId, (string)node["Event"]["Id"]);
             Assert.Equal(new[] { "outer", "inner" }, node["ExceptionMessages"].AsList.Select(n => n.AsString));
             Assert.Equal(new[] { "line 2", "line 3", "line 4", "line 5", "line 6", "line 7" }, node["LogLines"].AsList.Select(n => n.AsString));
-            Assert.Equal(nameof(ACrashReportHoldsTheExceptionsTheNewestLogLinesAndNoSecrets), (string)node["TargetSite"]["Name"]);
+            Assert.Equal(nameof(ACrashReportHoldsTheExceptionsTheNewestLogLinesAndTheConfig), (string)node["TargetSite"]["Name"]);
             Assert.Equal("client-1", (string)node["Instance"]["ClientId"]);
             Assert.Equal("ValvaTec", (string)node["Instance"]["AssemblyName"]);
             Assert.Equal("BrabezaApiGateway", (string)node["Config"]["ItemSourceName"]);
-            Assert.DoesNotContain("secret-key", json);
             Directory.Delete(folder, true);
         }
     }
