@@ -280,7 +280,8 @@ namespace ValvaTec
         /// <summary>
         /// Starts at the first IsFirst spot in visual-tree order. Each step takes the first active
         /// spot whose BalloonName equals the current BalloonNext. The chain ends when nothing
-        /// matches, including when BalloonNext is empty. With duplicate names, tree order decides.
+        /// matches, including when BalloonNext is empty, or when only spots already in the chain
+        /// match, so a cycle ends. With duplicate names, tree order decides.
         /// </summary>
         private LinkedList<BalloonTutorialSpot> CreateChain()
         {
@@ -297,7 +298,7 @@ namespace ValvaTec
             {
                 currentSpot =
                     spots.FirstOrDefault(
-                        x => x.IsActive && currentSpot.IsActive && currentSpot.BalloonNext == x.BalloonName);
+                        x => x.IsActive && currentSpot.IsActive && currentSpot.BalloonNext == x.BalloonName && !result.Contains(x));
                 if (currentSpot != null)
                 {
                     result.AddLast(currentSpot);

@@ -221,6 +221,7 @@ namespace ValvaTec
 				// Placeholder shown while the code is fetched; it replaces any code already in the
 				// model.
 				Code = "-------";
+				CanCopy = false;
 				var client = new CouponCodeClient(Global.Config.CouponCodeClientConfig);
 				client.RequestCouponCode(cc.CodeUrl, code =>
 				{

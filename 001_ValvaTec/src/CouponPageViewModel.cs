@@ -42,6 +42,7 @@ namespace ValvaTec
             if (offerLists == null)
             {
                 OfferList = null;
+                OnPropertyChanged(nameof(OfferList));
                 return;
             }
 

@@ -298,8 +298,8 @@ namespace ValvaTec
                         e.Properties[string.Format("{0} {1}", rootItem.Key, item.Key)] = item.Value.AsString.Truncate(Config.MaxCrashReportValueLength, "...");
                         no++;
                         // Stops after lineLimit entries and records how many were skipped; with
-                        // 100 entries and limit 80 it writes "... 20 more omitted".
-                        if (no >= lineLimit)
+                        // 100 entries and limit 80 it writes "... 20 more omitted", with 80 nothing.
+                        if (no >= lineLimit && no < rootItem.Value.AsDictionary.Count)
                         {
                             e.Properties[string.Format("{0} more", rootItem.Key)] = string.Format("... {0} more omitted", rootItem.Value.AsDictionary.Count - lineLimit);
                             break; 

@@ -31,18 +31,15 @@ namespace ValvaTec
                     return;
                 }
 
-                var list = new SortedList<DateTime, Item>();
-                foreach (var pair in _items)
-                {
-                    list.Add(pair.Value.AccessTime, pair.Value);
-                }
+                // Ordered by time; two suspends within one clock tick may share a time.
+                var list = _items.Values.OrderBy(item => item.AccessTime).ToList();
 
                 while (list.Count > Global.Config.HistoryMaxLength)
                 {
                     var pair = list.First();
 
-                    _items.Remove(pair.Value.Url);
-                    list.Remove(pair.Key);
+                    _items.Remove(pair.Url);
+                    list.Remove(pair);
                 }
             }
         }

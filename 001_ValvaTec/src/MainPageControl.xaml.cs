@@ -16,16 +16,25 @@ namespace ValvaTec
 		{
 			InitializeComponent();
 			Loaded += MainPageControl_Loaded;
+			Unloaded += MainPageControl_Unloaded;
 		}
 
 		/// <summary>
-		/// Subscribes at Loaded, when the inherited DataContext is expected to be set. Each Loaded
-		/// event adds the handler again.
+		/// Subscribes at Loaded, when the inherited DataContext is expected to be set, and
+		/// unsubscribes that view model at Unloaded.
 		/// </summary>
 		private void MainPageControl_Loaded(object sender, RoutedEventArgs e)
 		{
-			ViewModel.PropertyChanged += HandlePropertyChanged;
+			_subscribedViewModel = ViewModel;
+			_subscribedViewModel.PropertyChanged += HandlePropertyChanged;
 		}
+
+		private void MainPageControl_Unloaded(object sender, RoutedEventArgs e)
+		{
+			_subscribedViewModel.PropertyChanged -= HandlePropertyChanged;
+		}
+
+		private MainPageViewModel _subscribedViewModel;
 
 		private void HandlePropertyChanged(object sender, PropertyChangedEventArgs e)
 		{

@@ -103,7 +103,7 @@ namespace ValvaTec
         private void CallBackFunction(IntPtr notifyitem)
         {
             // A zero pointer is skipped and no item is added.
-            if (notifyitem.ToInt32() != 0)
+            if (notifyitem != IntPtr.Zero)
             {
                 // Static, so it keeps counting across instances and Initialize calls.
                 count++;
@@ -115,7 +115,7 @@ namespace ValvaTec
                     pszTip = notifyItemNative.pszTip,
                     hIcon = notifyItemNative.hIcon
                 };
-                if (notifyItemNative.hWnd.ToInt32() == 0)
+                if (notifyItemNative.hWnd == IntPtr.Zero)
                     notifyItemManaged.hWnd = "No Window present";
                 else
                     notifyItemManaged.hWnd = notifyItemNative.hWnd.ToString();

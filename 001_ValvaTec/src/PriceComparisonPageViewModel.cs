@@ -42,8 +42,7 @@ namespace ValvaTec
     }
 
     /// <summary>
-    /// Takes the first PriceComparisonList in the model; a null OfferList is set without raising
-    /// PropertyChanged.
+    /// Takes the first PriceComparisonList in the model; a null OfferList raises PropertyChanged too.
     /// </summary>
     protected override void PopulateFromModel()
     {
@@ -52,6 +51,7 @@ namespace ValvaTec
       if (model == null)
       {
         OfferList = null;
+        OnPropertyChanged(nameof(OfferList));
       }
       else
       {

@@ -130,13 +130,13 @@ namespace ValvaTec
                 return;
 
             var presentationSource = PresentationSource.FromVisual(_elem);
-            var clickPos = new Point(e.X, e.Y);
-            var popupTopLeft = _elem.PointToScreen(new Point(0, 0));
-            var popupBottomRight = _elem.PointToScreen(new Point(_elem.ActualWidth, _elem.ActualHeight));
             // Without a composition target there is nothing to compare against. The click is
             // ignored and tracking stays active.
             if (presentationSource?.CompositionTarget == null)
                 return;
+            var clickPos = new Point(e.X, e.Y);
+            var popupTopLeft = _elem.PointToScreen(new Point(0, 0));
+            var popupBottomRight = _elem.PointToScreen(new Point(_elem.ActualWidth, _elem.ActualHeight));
 
             var clickPosDevice = clickPos;
             var popupTopLeftDevice = popupTopLeft;

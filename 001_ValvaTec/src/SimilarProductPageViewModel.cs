@@ -38,8 +38,7 @@ namespace ValvaTec
     }
 
     /// <summary>
-    /// Takes the first SimilarProductList in the model; a null OfferList is set without raising
-    /// PropertyChanged.
+    /// Takes the first SimilarProductList in the model; a null OfferList raises PropertyChanged too.
     /// </summary>
     protected override void PopulateFromModel()
     {
@@ -50,6 +49,7 @@ namespace ValvaTec
         // Null when there are no current offers, empty when the offers hold no similar product
         // list.
         OfferList = null;
+        OnPropertyChanged(nameof(OfferList));
       }
       else
       {

@@ -23,15 +23,17 @@ namespace ValvaTec
             if (e.Clicks> 0)
             {
                 var presentationSource=PresentationSource.FromVisual(_elem);
-                var topLeft = _elem.PointToScreen(new Point(0,0));
                 if (presentationSource?.CompositionTarget != null)
                 {
+                    var topLeft = _elem.PointToScreen(new Point(0,0));
+                    // The hook's click is in screen pixels like PointToScreen, so it is mapped the same way.
+                    var click = presentationSource.CompositionTarget.TransformFromDevice.Transform(new Point(e.X, e.Y));
                     var start = presentationSource.CompositionTarget.TransformFromDevice.Transform(topLeft);
                     var bottomRight = _elem.PointToScreen(new Point(_elem.ActualWidth, _elem.ActualHeight));
                     var end = presentationSource.CompositionTarget.TransformFromDevice.Transform(bottomRight);
 
                     // Bounds are inclusive, so a click on the element's edge counts as inside.
-                    if (!(e.X >= start.X && e.X <= end.X && e.Y >= start.Y && e.Y <= end.Y))
+                    if (!(click.X >= start.X && click.X <= end.X && click.Y >= start.Y && click.Y <= end.Y))
                     {
                         HandleOutsideClick();
                     }

@@ -40,7 +40,6 @@ namespace ValvaTec
 
         public void SlideIn(Action complete = null)
         {
-            _previousTopValid = false;
             // A second call is ignored while a slide is running, because _active is cleared only
             // on completion.
             if (_active)

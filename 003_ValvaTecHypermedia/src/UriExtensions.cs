@@ -5,8 +5,8 @@ namespace ValvaTec.Hypermedia {
     public static class UriExtensions {
         public static Uri Append(this Uri uri, params string[] paths)
         {
-            // AbsoluteUri includes any query and fragment, so segments are appended after them.
-            return new Uri(paths.Aggregate(uri.AbsoluteUri, (current, path) => $"{current.TrimEnd('/')}/{path.TrimStart('/')}"));
+            // Segments go to the path; any query and fragment stay behind them.
+            return new Uri(paths.Aggregate(uri.GetLeftPart(UriPartial.Path), (current, path) => $"{current.TrimEnd('/')}/{path.TrimStart('/')}") + uri.Query + uri.Fragment);
         }
     }
 }

@@ -118,6 +118,10 @@ namespace ValvaTec.Tests
             Assert.Equal(1234.56, amount, 2);
             Assert.Equal("EUR", CurrencyHelper.GetCurrencyFromSymbol(symbol));
 
+            // A euro price on a US page: the symbol's culture reads the group separator.
+            CurrencyHelper.ParsePriceString("1.234,56 €", new CultureInfo("en-US"), out amount, out symbol);
+            Assert.Equal(1234.56, amount, 2);
+
             CurrencyHelper.ParsePriceString("$1,234.56", new CultureInfo("en-US"), out amount, out symbol);
             Assert.Equal(1234.56, amount, 2);
             Assert.Equal("USD", CurrencyHelper.GetCurrencyFromSymbol(symbol));
@@ -134,6 +138,7 @@ namespace ValvaTec.Tests
         public void UrlRegexGivesDomainAndSecondLevel()
         {
             Assert.Equal("shop.example", UrlRegex.ExtractDomainFromRegex("^https?://([^/]*\\.)?shop\\.example/.*"));
+            Assert.Equal("bläulich.de", UrlRegex.ExtractDomainFromRegex("^https?://bl\\u00e4ulich\\.de/.*"));
             Assert.Equal("shop.de", UrlRegex.ExtractSecondLevelFromDomain("www.Shop.de"));
             Assert.Equal("example.co.uk", UrlRegex.ExtractSecondLevelFromDomain("www.example.co.uk"));
         }
@@ -209,12 +214,13 @@ namespace ValvaTec.Tests
         [Fact]
         public void JsonNodeParsesAndWritesBack()
         {
-            var json = "{\"a\":[1,2.5,\"x\",true,null],\"b\":{\"c\":\"d\"}}";
+            var json = "{\"a\":[1,2.5,\"x\",true,null],\"b\":{\"c\":\"d\"},\"t\":\"2026-12-14T10:00:00Z\"}";
             var node = new JsonPath.Node(json);
 
             Assert.Equal(5, node["a"].Count);
             Assert.Equal("2.5", node["a"][1].AsString);
             Assert.Equal("d", (string)node["b"]["c"]);
+            Assert.Equal("2026-12-14T10:00:00Z", (string)node["t"]);
             Assert.Null((string)node["missing"]["deeper"][3]);
             Assert.Empty(node["missing"].AsList);
             Assert.Equal(json, node.ToJson());

@@ -54,11 +54,11 @@ namespace ValvaTec.Common
                 // is tried, then one chosen by the decimal separator. If all three fail, amount
                 // stays 0.
                 string cultureToTry = GetCultureFromSymbol(symbol);
-                if (!Double.TryParse(numberPart, NumberStyles.Float, CultureInfo.CreateSpecificCulture(cultureToTry), out amount))
+                if (!Double.TryParse(numberPart, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CreateSpecificCulture(cultureToTry), out amount))
                 {
                     // For "12,50", the separator ',' selects de-DE, which reads 12.5.
                     var cultureToTry2 = decimalSeparator == '.' ? "en-US" : "de-DE";
-                    Double.TryParse(numberPart, NumberStyles.Float, CultureInfo.CreateSpecificCulture(cultureToTry2), out amount);
+                    Double.TryParse(numberPart, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CreateSpecificCulture(cultureToTry2), out amount);
                 }
             }
         }

@@ -68,9 +68,9 @@ namespace ValvaTec.Common
                 Name = name;
                 // Ids increase from 1 and are unique within the process. Completion callbacks use
                 // them to find events again after the list may have changed.
-                Id = _nextId++;
+                Id = System.Threading.Interlocked.Increment(ref _nextId);
             }
-            private static long _nextId = 1;
+            private static long _nextId;
         }
 
         protected void AddEvent(Event e)

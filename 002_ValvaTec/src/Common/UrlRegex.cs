@@ -38,6 +38,7 @@ namespace ValvaTec.Common
                             c = FourDigitHexString2Unicode(s.Substring(i + 1, 4));
                             i += 4;
                         }
+                        escaped = false;
                     }
                     else
                     {
@@ -86,7 +87,7 @@ namespace ValvaTec.Common
             }
             var levelsToExtract = 2;
             var lastTwoLevels = secondLevel[secondLevel.Length - 1];
-            if (ThreeSegmentTlds.Contains(lastTwoLevels))
+            if (ThreeSegmentTlds.Contains(lastTwoLevels.ToLower()))
                 levelsToExtract = 3;
             result = lastTwoLevels;
             for (int i = 0; i < levelsToExtract-1; ++i)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace JsonPath
@@ -11,8 +12,8 @@ namespace JsonPath
         }
 
         /// <summary>
-        /// Null or empty text gives an Empty node rather than throwing; malformed JSON still throws
-        /// from JToken.Parse. The options argument is not read.
+        /// Null or empty text gives an Empty node rather than throwing; malformed JSON still throws.
+        /// Date-like strings stay strings. The options argument is not read.
         /// </summary>
         public static Node FromJson(string json, Options options = null)
         {
@@ -21,7 +22,7 @@ namespace JsonPath
                 return new Node(Node.Type.Empty);
             }
 
-            object obj = JToken.Parse(json);
+            object obj = JsonConvert.DeserializeObject<JToken>(json, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
             return NodeFromJsonObject(obj);
         }
 
@@ -45,7 +46,9 @@ namespace JsonPath
                         return new Node(Node.Type.Empty);
 
                     case JTokenType.Integer:
-                        // The unboxing cast needs the stored value to be exactly a long.
+                        // An integer beyond the long range comes as a BigInteger and is kept as a Float.
+                        if (!(jsonValue.Value is long))
+                            return new Node(Node.Type.Float) { Value = (double)jsonValue };
                         return new Node(Node.Type.Int) { Value = (long)jsonValue.Value };
 
                     case JTokenType.Float:
@@ -68,8 +71,8 @@ namespace JsonPath
                         return new Node(Node.Type.String) { Value = jsonValue.Value.ToString() };
 
                     default:
-                        // Date, Bytes, Raw and TimeSpan tokens land here. JToken.Parse by default
-                        // turns date-like strings into Date tokens, so such input throws.
+                        // Date, Bytes, Raw and TimeSpan tokens land here; parsing with
+                        // DateParseHandling.None keeps date-like strings as String tokens.
                         throw new Exception($"Json.NET JToken.Type={jsonValue.Type} not supported");
                 }
             }

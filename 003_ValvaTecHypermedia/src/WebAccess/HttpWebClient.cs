@@ -52,18 +52,18 @@ namespace ValvaTec.Hypermedia.WebAccess
         public TimeSpan RequestTimeout { get; set; }
 
         /// <summary>
-        /// A new WebClient is created for each request. This also writes Accept-Language into the
-        /// shared Headers, so the value follows the current thread's UI culture.
+        /// A new WebClient is created for each request. Its Accept-Language follows the current
+        /// thread's UI culture; the shared Headers are only read, so requests may run at once.
         /// </summary>
         private WebClientEx CreateWebClient()
         {
             var webClient = new WebClientEx(RequestTimeout);
-            Headers["Accept-Language"] = CultureInfo.CurrentUICulture.Name;
 
             foreach (var header in Headers)
             {
                 webClient.Headers.Add(header.Key, header.Value);
             }
+            webClient.Headers["Accept-Language"] = CultureInfo.CurrentUICulture.Name;
             return webClient;
         }
 
@@ -133,10 +133,14 @@ namespace ValvaTec.Hypermedia.WebAccess
                     Problem = new Problem
                     {
                         Title = "Unexpected Error requesting the resource",
-                        Status = statusCode.ToString(),
+                        Status = ((int)statusCode).ToString(),
                         Detail = ex.Message
                     }
                 };
+            }
+            finally
+            {
+                webClient.Dispose();
             }
         }
 
