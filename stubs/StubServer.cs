@@ -73,7 +73,17 @@ namespace ValvaTec.Stubs
                 {
                     return;
                 }
-                ThreadPool.QueueUserWorkItem(_ => Answer(context));
+                ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    try
+                    {
+                        Answer(context);
+                    }
+                    catch (Exception)
+                    {
+                        // The client hung up before its answer was written: the answer is dropped.
+                    }
+                });
             }
         }
 
