@@ -25,8 +25,8 @@ namespace ValvaTec.Common
         public string Get()
         {
             string id = null;
-            var fromPersonalPath = false;
-            var fromBranchPath = false;
+            var fromProgramDataPath = false;
+            var fromUserAppDataPath = false;
             // The machine-wide file is read first, then the per-user file. Read failures are
             // ignored. An id found only in the per-user file is copied to the machine-wide file.
             // If that copy fails, the error is logged and the id is still returned.
@@ -36,7 +36,7 @@ namespace ValvaTec.Common
                     try
                     {
                         id = ProgramDataPath_ReadFile();
-                        fromPersonalPath = !string.IsNullOrEmpty(id);
+                        fromProgramDataPath = !string.IsNullOrEmpty(id);
                     } catch
                     {
                     }
@@ -47,7 +47,7 @@ namespace ValvaTec.Common
                     try
                     {
                         id = UserAppDataPath_ReadFile();
-                        fromBranchPath = !string.IsNullOrEmpty(id);
+                        fromUserAppDataPath = !string.IsNullOrEmpty(id);
                     }
                     catch
                     {
@@ -56,7 +56,7 @@ namespace ValvaTec.Common
 
                 if (!string.IsNullOrEmpty(id))
                 {
-                    if (fromBranchPath && !fromPersonalPath)
+                    if (fromUserAppDataPath && !fromProgramDataPath)
                     {
                         ProgramDataPath_CreateFile(id);
                     }

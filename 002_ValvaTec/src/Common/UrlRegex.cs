@@ -80,19 +80,19 @@ namespace ValvaTec.Common
         public static string ExtractSecondLevelFromDomain(string domain)
         {
             var result = "";
-            var secondLevel = domain.Split(new []{'.'}, StringSplitOptions.RemoveEmptyEntries);
-            if (secondLevel.Length <= 2)
+            var levels = domain.Split(new []{'.'}, StringSplitOptions.RemoveEmptyEntries);
+            if (levels.Length <= 2)
             {
                 return domain.ToLower();
             }
             var levelsToExtract = 2;
-            var lastTwoLevels = secondLevel[secondLevel.Length - 1];
-            if (ThreeSegmentTlds.Contains(lastTwoLevels.ToLower()))
+            var topLevel = levels[levels.Length - 1];
+            if (ThreeSegmentTlds.Contains(topLevel.ToLower()))
                 levelsToExtract = 3;
-            result = lastTwoLevels;
+            result = topLevel;
             for (int i = 0; i < levelsToExtract-1; ++i)
             {
-                result = secondLevel[secondLevel.Length - 2 - i] + "." + result;
+                result = levels[levels.Length - 2 - i] + "." + result;
             }
             return result.ToLower();
         }
