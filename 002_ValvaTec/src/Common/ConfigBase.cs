@@ -36,15 +36,13 @@ namespace ValvaTec.Common
                 var pi = obj.GetType().GetProperty (head);
                 if (pi != null)
                 {
-                    var x = pi.GetValue (obj, null);
-                    return Set (x, tail, value);
+                    return Set (pi.GetValue (obj, null), tail, value);
                 }
 
                 var fi = obj.GetType().GetField (head);
                 if (fi != null)
                 {
-                    var y = fi.GetValue (obj);
-                    return Set (y, tail, value);
+                    return Set (fi.GetValue (obj), tail, value);
                 }
                 return false;
             }
@@ -152,8 +150,7 @@ namespace ValvaTec.Common
             // Returns the public instance properties and fields by name, with their current
             // values.
             var props = properties.Union (fields);
-            var res = props.ToDictionary (ks => ks.Name, vs => vs.Value);
-            return res;
+            return props.ToDictionary (ks => ks.Name, vs => vs.Value);
         }
     }
 }

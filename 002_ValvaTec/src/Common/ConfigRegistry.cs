@@ -46,7 +46,7 @@ namespace ValvaTec.Common
             var path = $@"{RegHive}\{SettingsKeyPath}";
             Log.Verbose($"[{path}]{name}={value}", nameof(SetValue));
             // Registry.SetValue creates missing keys and stores a string as REG_SZ.
-            Registry.SetValue($@"{RegHive}\{SettingsKeyPath}", name, value);
+            Registry.SetValue(path, name, value);
         }
 
         public string GetValue(string name)

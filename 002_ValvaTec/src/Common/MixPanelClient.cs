@@ -319,16 +319,15 @@ namespace ValvaTec.Common
             {
                 if (error != null)
                 {
-                    var exMain = error;
-                    var webException = exMain as WebException;
+                    var webException = error as WebException;
                     if (webException == null)
                     {
-                        throw new Exception(exMain.Message);
+                        throw new Exception(error.Message);
                     }
                     var res = webException.Response as HttpWebResponse;
                     if (res == null)
                     {
-                        throw new Exception(exMain.Message);
+                        throw new Exception(error.Message);
                     }
                     if (res.StatusCode != HttpStatusCode.OK)
                     {
