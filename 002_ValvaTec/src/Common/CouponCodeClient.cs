@@ -39,7 +39,7 @@ namespace ValvaTec.Common
                     }
                 }
 
-                DownloadStringCompleted += new System.Net.DownloadStringCompletedEventHandler((sender, e) =>
+                DownloadStringCompleted += (sender, e) =>
                 {
                     // Reading e.Result throws once Error or Cancelled is set, so null goes in its
                     // place.
@@ -51,7 +51,7 @@ namespace ValvaTec.Common
                     {
                         complete?.Invoke(e.Error, e.Cancelled, e.UserState, e.Result);
                     }
-                });
+                };
                 // WebClient raises the completion event on the SynchronizationContext of the
                 // calling thread, such as the Forms UI thread.
                 DownloadStringAsync(uri, userState);
