@@ -4,7 +4,7 @@ using ValvaTec.Hypermedia;
 
 namespace ValvaTec
 {
-    public class BrabezaOfferQueryClientQueryStringBuilder : Hypermedia.IQfferQueryClientQueryStringBuilder
+    public class BrabezaOfferQueryClientQueryStringBuilder : Hypermedia.IOfferQueryClientQueryStringBuilder
     {
         public System.Uri Build(System.Uri entryPoint, string shopUrl, string clientId, bool showPriceComparison, bool showSimilarProducts, bool showCoupons)
         {

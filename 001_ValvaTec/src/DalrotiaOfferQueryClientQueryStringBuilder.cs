@@ -6,7 +6,7 @@ using System.Web;
 
 namespace ValvaTec
 {
-    public class DalrotiaOfferQueryClientQueryStringBuilder : IQfferQueryClientQueryStringBuilder
+    public class DalrotiaOfferQueryClientQueryStringBuilder : IOfferQueryClientQueryStringBuilder
     {
         private readonly string _apiClient;
         private readonly string _apiKey;

@@ -9,19 +9,19 @@ namespace ValvaTec.Hypermedia
     /// </summary>
     public class OfferQueryClient : HypermediaClient
     {
-        private readonly IQfferQueryClientQueryStringBuilder m_Builder;
+        private readonly IOfferQueryClientQueryStringBuilder m_Builder;
         private readonly Uri m_EntryPoint;
 
         
 
-        public OfferQueryClient(ISirenResolver resolver,IQfferQueryClientQueryStringBuilder builder,Uri entryPoint) : base(resolver)
+        public OfferQueryClient(ISirenResolver resolver,IOfferQueryClientQueryStringBuilder builder,Uri entryPoint) : base(resolver)
         {
             m_Builder = builder;
             m_EntryPoint = entryPoint;
         }
 
 
-        public OfferQueryClient(ISirenResolver resolver, Uri entryPoint) : this(resolver,new DefaultQfferQueryClientQueryStringBuilder(),entryPoint)
+        public OfferQueryClient(ISirenResolver resolver, Uri entryPoint) : this(resolver,new DefaultOfferQueryClientQueryStringBuilder(),entryPoint)
         {
             // Repeats the assignment already made by the chained constructor.
             m_EntryPoint = entryPoint;

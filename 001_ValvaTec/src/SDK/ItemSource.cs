@@ -13,7 +13,7 @@ namespace ValvaTec.SDK
         {
             public Uri OfferApiUrl { get; set; }
             public ISirenResolver Resolver { get; set; }
-            public IQfferQueryClientQueryStringBuilder QueryStringBuilder { get; set; }
+            public IOfferQueryClientQueryStringBuilder QueryStringBuilder { get; set; }
         }
     }
 

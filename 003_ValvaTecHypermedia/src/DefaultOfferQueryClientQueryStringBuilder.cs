@@ -9,7 +9,7 @@ namespace ValvaTec.Hypermedia
     /// Builds the offer query URI from the entry point: "queries" is appended as a path segment and
     /// the four options go into the query string.
     /// </summary>
-    public class DefaultQfferQueryClientQueryStringBuilder : IQfferQueryClientQueryStringBuilder
+    public class DefaultOfferQueryClientQueryStringBuilder : IOfferQueryClientQueryStringBuilder
     {
         public Uri Build(Uri entryPoint,string shopUrl, string clientId, bool showPriceComparison, bool showSimilarProducts,bool showCoupons)
         {
