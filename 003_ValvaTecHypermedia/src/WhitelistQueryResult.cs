@@ -13,17 +13,17 @@ namespace ValvaTec.Hypermedia
         public WhitelistQueryResult(Siren siren) : base(siren)
         {
             Self = Siren.Links.Self();
-            WhitelistEntires = new Entities();
+            WhitelistEntries = new Entities();
             foreach(var e in Siren.Entities)
             {
                 if (e.Class.Contains("WhitelistEntry"))
                 {
-                    WhitelistEntires.Add(e);                
+                    WhitelistEntries.Add(e);                
                 }
             }
         }
 
         public Link Self { get; }
-        public Entities WhitelistEntires { get; }
+        public Entities WhitelistEntries { get; }
     }
 }

@@ -51,8 +51,8 @@ namespace ValvaTec.Tests
 
             var result = client.GetAll("client");
 
-            Assert.Equal(2, result.WhitelistEntires.Count);
-            Assert.Contains("shop\\.example", (string)result.WhitelistEntires[0].Properties["Regex"]);
+            Assert.Equal(2, result.WhitelistEntries.Count);
+            Assert.Contains("shop\\.example", (string)result.WhitelistEntries[0].Properties["Regex"]);
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace ValvaTec.SDK
         {
             var result = new WhitelistQueryClient(config.Resolver, config.QueryStringBuilder, config.WhitelistApiUrl).GetAll(clientId);
             var model = new WhitelistModel();
-            foreach (var entry in result.WhitelistEntires)
+            foreach (var entry in result.WhitelistEntries)
             {
                 var regex = (string)entry.Properties["Regex"];
                 model.List.Add(new WhitelistEntry { Regex = regex, Domain = UrlRegex.ExtractDomainFromRegex(regex) });

@@ -95,12 +95,12 @@ namespace ValvaTec.Hypermedia.WebAccess
         private void TrySetIntoCache(Uri url, WebClient webClient, string sirenJson)
         {
             var cacheControlResponse = webClient.ResponseHeaders["Cache-Control"]?.Split('=');
-            int cachetTime;
+            int cacheTime;
             if ( cacheControlResponse != null && 
                  cacheControlResponse.Length >= 2 && 
-                 (int.TryParse(cacheControlResponse[1].Trim(), out cachetTime)))
+                 (int.TryParse(cacheControlResponse[1].Trim(), out cacheTime)))
             {
-                m_Cache.SetIntoCache(url,sirenJson,TimeSpan.FromSeconds(cachetTime));
+                m_Cache.SetIntoCache(url,sirenJson,TimeSpan.FromSeconds(cacheTime));
             }
         }
 
