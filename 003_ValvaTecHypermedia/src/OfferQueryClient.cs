@@ -33,8 +33,7 @@ namespace ValvaTec.Hypermedia
         public OfferQueryResult GetOffers(string shopUrl, string clientId,bool showPriceComparison,bool showSimilarProducts,bool showCoupons)
         {
             var uri = GetUri(shopUrl, clientId, showPriceComparison, showSimilarProducts, showCoupons);
-            var offerQueryResult = uri.Resolve(m_Resolver, s => new OfferQueryResult(s));
-            return offerQueryResult;
+            return uri.Resolve(m_Resolver, s => new OfferQueryResult(s));
         }
 
         public Uri GetUri(string shopUrl, string clientId, bool showPriceComparison, bool showSimilarProducts, bool showCoupons)

@@ -31,8 +31,7 @@ namespace ValvaTec.Hypermedia
         public WhitelistQueryResult GetAll(string clientId)
         {
             var uri = m_Builder.Build(m_EntryPoint, clientId);
-            var whitelist = uri.Resolve(m_Resolver, s => new WhitelistQueryResult(s));
-            return whitelist;
+            return uri.Resolve(m_Resolver, s => new WhitelistQueryResult(s));
         }
     }
 }

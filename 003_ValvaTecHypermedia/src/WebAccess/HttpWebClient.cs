@@ -78,8 +78,7 @@ namespace ValvaTec.Hypermedia.WebAccess
             var webClient = CreateWebClient();
             try
             {
-                var response = operation(webClient);
-                return response;
+                return operation(webClient);
             }
             catch(WebException ex)
             {

@@ -37,7 +37,7 @@ namespace ValvaTec.Hypermedia.WebAccess
             // Created cold and started explicitly, so the download runs on the thread pool.
             var result = new Task<QueryCommandResponse>(() =>
             {
-                var response = ExecuteWebRequest(webClient =>
+                return ExecuteWebRequest(webClient =>
                 {
                     var data = GetFromCacheOrDownload(url, webClient);
                     return new QueryCommandResponse
@@ -46,7 +46,6 @@ namespace ValvaTec.Hypermedia.WebAccess
                         Info = data.Info
                     };
                 });
-                return response;
             }, TaskCreationOptions.PreferFairness);
             result.Start(TaskScheduler.Default);
             return result;
