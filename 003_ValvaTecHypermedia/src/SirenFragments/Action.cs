@@ -19,11 +19,11 @@ namespace ValvaTec.Hypermedia.SirenFragments
 
         public Action FromName(string name)
         {
-            foreach (var entity in this)
+            foreach (var action in this)
             {
-                if (entity.Name.Equals(name, StringComparison.InvariantCultureIgnoreCase))
+                if (action.Name.Equals(name, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    return entity;
+                    return action;
                 }
             }
             return null;
