@@ -68,8 +68,8 @@ namespace ValvaTec.Updater
             try
             {
                 var appdata = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                var company = EscapedTrauncatedName(UpdaterConfig.GetAssemblyCompany());
-                var product = EscapedTrauncatedName(UpdaterConfig.GetAssemblyName());
+                var company = EscapedTruncatedName(UpdaterConfig.GetAssemblyCompany());
+                var product = EscapedTruncatedName(UpdaterConfig.GetAssemblyName());
 
                 var company_appdata = Path.Combine(appdata, company);
                 if (Directory.Exists(company_appdata))
@@ -146,7 +146,7 @@ namespace ValvaTec.Updater
             DeleteFolderIfEmpty(company_appdata);
         }
 
-        private static string EscapedTrauncatedName(string name)
+        private static string EscapedTruncatedName(string name)
         {
             var escaped = name.Replace(" ", "_");
             var len = escaped.Length;
