@@ -25,12 +25,12 @@ namespace ValvaTec.Updater
                 var curProc = Process.GetCurrentProcess();
                 var appPath = curProc.MainModule.FileName;
                 var appDir = Path.GetDirectoryName(appPath);
-                var updateDir = Path.Combine(appDir, Config.UpdateHelperExeName);
+                var helperExePath = Path.Combine(appDir, Config.UpdateHelperExeName);
 
                 string tempDir = Path.GetTempPath();
                 var tmp = Path.GetTempFileName();
                 var tmpPath = Path.Combine(tempDir, tmp);
-                File.Copy(updateDir, tmpPath, true);
+                File.Copy(helperExePath, tmpPath, true);
 
                 var helperPath = tmpPath;
                 var helperExt = Path.GetExtension(Config.UpdateHelperExeName);

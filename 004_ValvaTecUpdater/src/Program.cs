@@ -112,8 +112,8 @@ namespace ValvaTec.Updater
                 if (Global.Config.DoUpdate)
                 {
                     // Start it all guy
-                    var firstRun = new UpdaterModel();
-                    firstRun.Start();
+                    var updaterModel = new UpdaterModel();
+                    updaterModel.Start();
                     return;
                 }
 

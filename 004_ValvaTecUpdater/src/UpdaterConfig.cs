@@ -154,8 +154,8 @@ namespace ValvaTec.Updater
 
         private static FileVersionInfo GetVersionInfo()
         {
-            Assembly a = Assembly.GetExecutingAssembly();
-            return string.IsNullOrEmpty(a.Location) ? null : FileVersionInfo.GetVersionInfo(a.Location);
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            return string.IsNullOrEmpty(assembly.Location) ? null : FileVersionInfo.GetVersionInfo(assembly.Location);
         }
     }
 }
