@@ -25,9 +25,7 @@ namespace ValvaTec.Updater
             param.Dictionary["osVersion"] = new JsonPath.Node(JsonPath.Node.Type.String, OsVersion);
             root.Dictionary["params"] = param;
 
-            var json = root.ToJson(true, true);
-
-            return json;
+            return root.ToJson(true, true);
         }
     }
 }

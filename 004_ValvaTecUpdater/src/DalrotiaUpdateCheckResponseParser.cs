@@ -29,9 +29,7 @@ namespace ValvaTec.Updater
                     }
                 }
 
-                var url = server + filename;
-
-                return url;
+                return server + filename;
             }
             catch (Exception e)
             {

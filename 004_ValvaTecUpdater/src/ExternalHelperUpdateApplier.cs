@@ -36,9 +36,8 @@ namespace ValvaTec.Updater
                 var helperExt = Path.GetExtension(Config.UpdateHelperExeName);
                 if (!string.IsNullOrEmpty(helperExt))
                 {
-                    var newHelper = Path.Combine(tempDir,
+                    helperPath = Path.Combine(tempDir,
                         Path.GetFileNameWithoutExtension(tmp) + helperExt);
-                    helperPath = newHelper;
                 }
                 File.Move(tmpPath, helperPath);
 
