@@ -19,7 +19,7 @@ namespace ValvaTec.Updater
                 string filename = (string)response["filename"];
                 if (string.IsNullOrEmpty(server) || string.IsNullOrEmpty(filename))
                 {
-                    var result = (JsonPath.Node)response["result"];
+                    var result = response["result"];
                     server = (string)result["server"];
                     filename = (string)result["filename"];
 
