@@ -30,7 +30,7 @@ namespace ValvaTec
         public const string KeyStackMethods = "StackMethods";
 
         public const string KeyInstanceClientId = "ClientId";
-        public const string KeyInstanceRuntimeSecconds = "RuntimeSeconds";
+        public const string KeyInstanceRuntimeSeconds = "RuntimeSeconds";
         public const string KeyInstanceOs = "Os";
         public const string KeyInstanceOsVersion = "OsVersion";
         public const string KeyInstanceAssemblyName = "AssemblyName";
@@ -190,7 +190,7 @@ namespace ValvaTec
                     // Measured from StartTime, which is set when this object is created unless a
                     // caller overrides it.
                     var runtimeSeconds = (DateTime.UtcNow - StartTime).TotalSeconds;
-                    node.Dictionary.Add(KeyInstanceRuntimeSecconds, runtimeSeconds);
+                    node.Dictionary.Add(KeyInstanceRuntimeSeconds, runtimeSeconds);
 
                     node.Dictionary.Add(KeyInstanceOs, "Windows");
                     node.Dictionary.Add(KeyInstanceOsVersion, AppConfig.GetOsVersion());

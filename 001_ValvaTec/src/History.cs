@@ -36,10 +36,10 @@ namespace ValvaTec
 
                 while (list.Count > Global.Config.HistoryMaxLength)
                 {
-                    var pair = list.First();
+                    var oldest = list.First();
 
-                    _items.Remove(pair.Url);
-                    list.Remove(pair);
+                    _items.Remove(oldest.Url);
+                    list.Remove(oldest);
                 }
             }
         }

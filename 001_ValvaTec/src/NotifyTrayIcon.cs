@@ -30,7 +30,7 @@ namespace ValvaTec
             {
                 if (program.pszExeName.ToUpper().Contains(currentProcessName.ToUpper()))
                 {
-                    var cryptItem = new NotifyItem
+                    var newNotifyItem = new NotifyItem
                     {
                         GuidItem = program.original.GuidItem,
                         uID = program.original.uID,
@@ -44,7 +44,7 @@ namespace ValvaTec
                     var ptrToStruct1 = program.pointerToOriginal;
                     // Overwrites the native item in place at the pointer the callback received.
                     // fDeleteOld is false, so the old string fields are not freed.
-                    Marshal.StructureToPtr(cryptItem, ptrToStruct1, false);
+                    Marshal.StructureToPtr(newNotifyItem, ptrToStruct1, false);
                     NotifyTrayIconW10.SetPreferenceFunction(ptrToStruct1);
                 }
             }
