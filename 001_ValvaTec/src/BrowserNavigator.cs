@@ -127,8 +127,7 @@ namespace ValvaTec
                 if (userChoiceKey != null)
                 {
                     // Without a UserChoice key or ProgId the htmlfile class is used.
-                    var userChoice = userChoiceKey.GetValue(@"ProgId", "htmlfile");
-                    urlassociation = (string)userChoice;
+                    urlassociation = (string)userChoiceKey.GetValue(@"ProgId", "htmlfile");
                 }
             }
 

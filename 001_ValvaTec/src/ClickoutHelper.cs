@@ -23,8 +23,7 @@ namespace ValvaTec
             {
                 // Prices are parsed with the UI culture, matching how they are shown in the
                 // interface.
-                CurrencyHelper.ParsePriceString(offer.PriceFormatted, Thread.CurrentThread.CurrentUICulture, out double offerPriceN, out string offerPriceCurrency);
-                offerPrice = offerPriceN;
+                CurrencyHelper.ParsePriceString(offer.PriceFormatted, Thread.CurrentThread.CurrentUICulture, out offerPrice, out string offerPriceCurrency);
                 offerCurrency = CurrencyHelper.GetCurrencyFromSymbol(offerPriceCurrency);
             }
             Global.Hub.NavigateOffer.Publish(new NavigateOfferRequest(offer.ClickUrl, BestAndOfferLists.OfferType.PriceComparison, savingPercent, offer.ShopName, offerPrice, offerCurrency, position));
@@ -36,8 +35,7 @@ namespace ValvaTec
             string offerCurrency = "";
             if (!string.IsNullOrEmpty(offer.PriceFormatted))
             {
-                CurrencyHelper.ParsePriceString(offer.PriceFormatted, Thread.CurrentThread.CurrentUICulture, out double offerPriceN, out string offerPriceCurrency);
-                offerPrice = offerPriceN;
+                CurrencyHelper.ParsePriceString(offer.PriceFormatted, Thread.CurrentThread.CurrentUICulture, out offerPrice, out string offerPriceCurrency);
                 offerCurrency = CurrencyHelper.GetCurrencyFromSymbol(offerPriceCurrency);
             }
             Global.Hub.NavigateOffer.Publish(new NavigateOfferRequest(offer.ClickUrl, BestAndOfferLists.OfferType.SimilarProduct, 0, offer.ShopName, offerPrice, offerCurrency, position));

@@ -433,8 +433,7 @@ namespace ValvaTec
                 {
                     // Returns whichever subfolder EnumerateDirectories yields first. Returns null
                     // if the base folder is missing or has no subfolders.
-                    var dir = dirs.First();
-                    return dir;
+                    return dirs.First();
                 }
             }
 

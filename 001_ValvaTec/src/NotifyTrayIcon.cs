@@ -34,7 +34,7 @@ namespace ValvaTec
                     {
                         GuidItem = program.original.GuidItem,
                         uID = program.original.uID,
-                        dwPreference = Convert.ToUInt32(2),
+                        dwPreference = 2,
                         hWnd = program.original.hWnd,
                         hIcon = program.original.hIcon,
                         pszTip = program.original.pszTip,

@@ -143,9 +143,7 @@ namespace ValvaTec
     /// </summary>
     private void StartIdleTimerByPage(ViewModelBase page)
     {
-      bool ok = page is MainPageViewModel;
-
-      if (ok)
+      if (page is MainPageViewModel)
       {
         _idleTimer?.Start();
       }
