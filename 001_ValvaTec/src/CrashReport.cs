@@ -118,7 +118,7 @@ namespace ValvaTec
                     var time = DateTime.UtcNow;
                     // Ticks since the Unix epoch divided by ten million ticks per second, which
                     // gives whole seconds with the fraction dropped.
-                    var unixTime = (time.Ticks - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).Ticks) / 10000000;
+                    var unixTime = (time.Ticks - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).Ticks) / TimeSpan.TicksPerSecond;
                     node.Dictionary.Add(KeyEventUnixTime, unixTime);
                     // The milliseconds are not padded, so 7 ms ends in "-7" and 70 ms ends in
                     // "-70".

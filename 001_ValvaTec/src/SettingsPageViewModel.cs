@@ -12,14 +12,14 @@ namespace ValvaTec
     private bool _isActiveStateActive;
 
     /// <summary>
-    /// The duplicate comparison is redundant. Setting this true only clears Paused; the other pause
+    /// Setting this true only clears Paused; the other pause
     /// flags are not reset here.
     /// </summary>
     public bool IsActiveStateActive {
       get { return _isActiveStateActive; } 
       set
       {
-        if (value != _isActiveStateActive && _isActiveStateActive != value)
+        if (value != _isActiveStateActive)
         {
           _isActiveStateActive = value;
           OnPropertyChanged(nameof(IsActiveStateActive));
