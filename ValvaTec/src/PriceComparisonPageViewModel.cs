@@ -42,7 +42,8 @@ namespace ValvaTec
     }
 
     /// <summary>
-    /// Takes the first PriceComparisonList in the model; a null OfferList raises PropertyChanged too.
+    /// Takes the first PriceComparisonList in the model. PropertyChanged(OfferList) is
+    /// raised with or without offers.
     /// </summary>
     protected override void PopulateFromModel()
     {
@@ -51,7 +52,6 @@ namespace ValvaTec
       if (model == null)
       {
         OfferList = null;
-        OnPropertyChanged(nameof(OfferList));
       }
       else
       {
@@ -71,9 +71,9 @@ namespace ValvaTec
             OfferList.Add(new PriceComparisonViewModel(_parent, item, pos++));
           }
         }
-        // Raised because OfferList is an auto-property that does not notify on its own.
-        OnPropertyChanged(nameof(OfferList));
       }
+      // Raised because OfferList is an auto-property that does not notify on its own.
+      OnPropertyChanged(nameof(OfferList));
     }
   }
 

@@ -38,7 +38,8 @@ namespace ValvaTec
     }
 
     /// <summary>
-    /// Takes the first SimilarProductList in the model; a null OfferList raises PropertyChanged too.
+    /// Takes the first SimilarProductList in the model. PropertyChanged(OfferList) is
+    /// raised with or without offers.
     /// </summary>
     protected override void PopulateFromModel()
     {
@@ -49,7 +50,6 @@ namespace ValvaTec
         // Null when there are no current offers, empty when the offers hold no similar product
         // list.
         OfferList = null;
-        OnPropertyChanged(nameof(OfferList));
       }
       else
       {
@@ -69,9 +69,9 @@ namespace ValvaTec
             OfferList.Add(new SimilarProductViewModel(_parent, item, pos++));
           }
         }
-        // Raised explicitly because OfferList does not notify on its own.
-        OnPropertyChanged(nameof(OfferList));
       }
+      // Raised explicitly because OfferList does not notify on its own.
+      OnPropertyChanged(nameof(OfferList));
     }
   }
 
