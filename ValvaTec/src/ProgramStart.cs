@@ -178,15 +178,19 @@ namespace ValvaTec
         }
 
         /// <summary>
-        /// A report that a crash left (WriteCrashReport) goes out as a CrashReport event and is
-        /// deleted.
+        /// A report that a crash left (WriteCrashReport) goes out as a CrashReport event; its folder
+        /// is deleted, also when it holds no report file.
         /// </summary>
         public void SendCrashReport()
         {
             var report = Global.Crash.GetNextReport();
             if (report != null)
             {
-                Global.Tracker.CrashReportEvent(File.ReadAllText(Global.Crash.GetReportFilePath(report)));
+                var reportFile = Global.Crash.GetReportFilePath(report);
+                if (File.Exists(reportFile))
+                {
+                    Global.Tracker.CrashReportEvent(File.ReadAllText(reportFile));
+                }
                 Global.Crash.DeleteFolderPath(report);
             }
         }

@@ -155,6 +155,14 @@ namespace ValvaTec.Tests
             Assert.Equal(new[] { "line 2", "line 3", "... 2 lines removed ...", "line 6", "line 7", null },
                 Enumerable.Range(0, 6).Select(i => (string)sent["LogLines " + i.ToString("D3")]));
             Assert.Empty(Directory.GetDirectories(folder));
+
+            // A report folder without its Report.txt: the start goes on, sends no report and deletes the folder.
+            Directory.CreateDirectory(Path.Combine(folder, "00000000000000000"));
+            MainProgram.Fresh();
+            Global.Crash = new CrashReport { BaseFolder = folder };
+            Started().Stop();
+            Assert.Single(Names(m_Stub.Events(m_Token, 6)), "CrashReport");
+            Assert.Empty(Directory.GetDirectories(folder));
         }
 
         [Fact]
